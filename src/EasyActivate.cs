@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class EasyActivate : MonoBehaviour 
+{
+		
+	public GameObject[] checkpoints;
+	
+	void Awake()
+	{
+	}
+	
+	// Update is called once per frame
+	void Update () 
+	{
+		
+	}
+}
