@@ -1,0 +1,44 @@
+// Builders for the scenes of the game's flow: each makes the objects that scene's scripts look up (by
+// name, tag and component) and nothing more. They are no scenes and no art.
+using UnityEngine;
+
+public static partial class Scenes {
+	// The build settings: index -> scene name, for LoadLevel by number.
+	public static readonly string[] levels = {
+		"Logo", "Loading", "ErrorScreen", "MainMenuAndroid", "TutorialScene", "TutorialLevel", "Level1Android", "LevelSelect", "CreditsAndroid"
+	};
+
+	public static void Build(string name){
+		switch(name){
+		}
+	}
+
+	public static GameObject Obj(string name, Transform parent = null){
+		GameObject go = new GameObject(name);
+		if(parent != null) go.transform.parent = parent;
+		return go;
+	}
+
+	// A GUIText at a viewport position.
+	public static GUIText Text(string name, float x, float y, string text = "", Transform parent = null){
+		GameObject go = Obj(name, parent);
+		go.transform.position = new Vector3(x, y, 0);
+		GUIText t = go.AddComponent<GUIText>();
+		t.text = text;
+		return t;
+	}
+
+	// A GUITexture centred at a viewport position, sized as a fraction of the screen.
+	public static GUITexture Texture(string name, float x, float y, float width, float height, Transform parent = null){
+		GameObject go = Obj(name, parent);
+		go.transform.position = new Vector3(x, y, 0);
+		go.transform.localScale = new Vector3(width, height, 1);
+		return go.AddComponent<GUITexture>();
+	}
+
+	public static Camera MainCamera(){
+		GameObject go = Obj("Main Camera");
+		go.tag = "MainCamera";
+		return go.AddComponent<Camera>();
+	}
+}

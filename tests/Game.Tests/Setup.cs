@@ -1,0 +1,16 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+static class Setup {
+	// Saves and PlayerPrefs go to a folder of the test run's own.
+	[ModuleInitializer]
+	internal static void Init(){
+		string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+		Directory.CreateDirectory(data);
+		Environment.SetEnvironmentVariable("GAME_DATA", data);
+	}
+}
