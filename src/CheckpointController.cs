@@ -186,16 +186,15 @@ public class CheckpointController : MonoBehaviour {
 			all[a].SendMessage("cleanUpObject", SendMessageOptions.DontRequireReceiver);
 		}
 		for(int a = 0; a < all.Length; a++) {
-			// The message name includes "()", so only a method literally named that way receives
-			// it. DontRequireReceiver keeps this silent.
-			all[a].SendMessage("saveObject()", SendMessageOptions.DontRequireReceiver);
+			// DontRequireReceiver keeps objects without saveObject silent.
+			all[a].SendMessage("saveObject", SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
 	public void saveObjects() {
 		GameObject[] all = (GameObject[])Object.FindObjectsOfType(typeof(GameObject));
 		for(int a = 0; a < all.Length; a++) {
-			all[a].SendMessage("saveObject()", SendMessageOptions.DontRequireReceiver);
+			all[a].SendMessage("saveObject", SendMessageOptions.DontRequireReceiver);
 		}
 	}
 	

@@ -1027,7 +1027,7 @@ public class GUICamera : MonoBehaviour
 		}
 	}
 	
-	private void setLoadingScene(string name, int num, string info = "",bool showAds = false,bool useOwn = false,bool sandbox = false){
+	public void setLoadingScene(string name, int num, string info = "",bool showAds = false,bool useOwn = false,bool sandbox = false){
 		
 		// Indices outside 0..levelCount-1 are ignored and nothing is set up.
 		if(num < 0){ 

@@ -90,7 +90,7 @@ public class Ogre2EnemyBehaviour : MonoBehaviour {
 			timeWait = 0f;
 			timeDead = 0f;
 			amountLives = 1;
-			CPC.DestroyObject(gameObject, CheckpointController.TYPES.Ogre2);
+			CPC.DestroyObject(gameObject, 11);
 		} 
 		amountLives = 1;
 		animation.Stop();

@@ -315,8 +315,8 @@ public class OgreEnemyBehaviour : MonoBehaviour {
 							looktarget.y = myTransf.position.y;
 							Quaternion rotation = Quaternion.LookRotation(looktarget);
 							myTransf.rotation = Quaternion.Lerp(myTransf.rotation, rotation, Time.deltaTime * (quatRotSpeed+1f));
-							float distCh = Vector3.Distance(myTransf.position, playerTransf.position);
-							if(distCh < 0.8f){
+							float distCh2 = Vector3.Distance(myTransf.position, playerTransf.position);
+							if(distCh2 < 0.8f){
 								animation.Blend("Ogre_Attack");
 							} else if(b1){
 								animation.CrossFade("Ogre_Run");
