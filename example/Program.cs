@@ -9,6 +9,7 @@ public static class Program {
 
 	public static void Main(){
 		Host.Start("MainMenuAndroid");
+		Host.Frames(1);
 		Console.WriteLine(Host.Describe());
 		string line;
 		while(!Application.hasQuit && (line = Console.ReadLine()) != null){

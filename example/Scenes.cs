@@ -10,6 +10,11 @@ public static partial class Scenes {
 
 	public static void Build(string name){
 		switch(name){
+		case "Logo": Logo(); break;
+		case "Loading": Loading(); break;
+		case "ErrorScreen": ErrorScreen(); break;
+		case "CreditsAndroid": CreditsAndroid(); break;
+		case "MainMenuAndroid": MainMenuAndroid(); break;
 		}
 	}
 

@@ -305,11 +305,13 @@ public class SlightMove : MonoBehaviour {
 			button3.enabled = true;
 			button4.enabled = true;
 			button5.enabled = true;
+			button6.enabled = true;
 			if(hasSaveFile) button1Text.enabled = true;
 			button2Text.enabled = true;
 			button3Text.enabled = true;
 			button4Text.enabled = true;
 			button5Text.enabled = true;
+			button6Text.enabled = true;
 			// From here each button is paired with the label that moves with it: button1 with
 			// button2Text, button2 with button1Text, button3 with button5Text and button5 with
 			// button3Text. Every move below keeps these pairs together, so a change to one pair
