@@ -26,10 +26,13 @@ public static class Host {
 		Input.SetTouches();
 	}
 
-	// Taps the centre of the GUI element of that name, else of the OnGUI button with that text.
+	// Taps the centre of the GUI element of that name, else of the shown GUI text that reads so, else of
+	// the OnGUI button with that text.
 	public static bool Tap(string name){
 		GameObject go = GameObject.Find(name);
 		GUIElement element = go != null ? go.GetComponent<GUIElement>() : null;
+		if(element == null)
+			element = UnityEngine.Object.FindObjectsOfType(typeof(GUIText)).Cast<GUIText>().FirstOrDefault(t => t.enabled && Words(t.text) == Words(name));
 		if(element != null){
 			Rect r = element.GetScreenRect();
 			Tap(new Vector2(r.x + r.width / 2, r.y + r.height / 2));
@@ -39,6 +42,10 @@ public static class Host {
 		if(button == null) return false;
 		Tap(new Vector2(button.rect.x + button.rect.width / 2, Screen.height - button.rect.y - button.rect.height / 2));
 		return true;
+	}
+
+	static string Words(string text){
+		return string.Join(" ", (text ?? "").Split(new char[]{' ', '\n'}, StringSplitOptions.RemoveEmptyEntries));
 	}
 
 	public static void Hold(KeyCode key, int frames){
@@ -55,6 +62,9 @@ public static class Host {
 			if(t.enabled && !string.IsNullOrEmpty(t.text)) lines.Add("  " + t.name + ": " + t.text.Replace("\n", " "));
 		foreach(GUI.Item i in GUI.items)
 			if(!string.IsNullOrEmpty(i.text) && i.kind != "DrawTexture") lines.Add("  [" + i.kind + "] " + i.text.Replace("\n", " "));
+		GameObject player = GameObject.FindWithTag("Player");
+		CharacterMotor motor = player != null ? player.GetComponent<CharacterMotor>() : null;
+		if(motor != null) lines.Add("  player: " + player.transform.position + "  notes: " + player.GetComponent<CollectingStuff>().getNotes() + "  lives: " + motor.getPlayerLifes());
 		return string.Join(Environment.NewLine, lines);
 	}
 }

@@ -5,7 +5,9 @@ using UnityEngine;
 public static partial class Scenes {
 	// The build settings: index -> scene name, for LoadLevel by number.
 	public static readonly string[] levels = {
-		"Logo", "Loading", "ErrorScreen", "MainMenuAndroid", "TutorialScene", "TutorialLevel", "Level1Android", "LevelSelect", "CreditsAndroid"
+		"Logo", "Loading", "ErrorScreen", "MainMenuAndroid", "TutorialScene", "TutorialLevel", "Level1Android", "LevelSelect", "CreditsAndroid",
+		"Level2Android", "Level3Android", "Level5Android", "Level6Android", "Level7Android", "Level8Android", "Level9Android", "Level11Android", "Level12Android",
+		"Boss1Android", "Boss2Android", "Boss3Android"
 	};
 
 	public static void Build(string name){
@@ -15,6 +17,10 @@ public static partial class Scenes {
 		case "ErrorScreen": ErrorScreen(); break;
 		case "CreditsAndroid": CreditsAndroid(); break;
 		case "MainMenuAndroid": MainMenuAndroid(); break;
+		case "Level1Android": Level1Android(); break;
+		case "TutorialScene": TutorialScene(); break;
+		case "TutorialLevel": TutorialLevel(); break;
+		case "LevelSelect": LevelSelect(); break;
 		}
 	}
 

@@ -74,7 +74,7 @@ private bool isFading;
 			// Snaps to the exact target colour once within 0.05 of it.
 			if(Mathf.Abs(alphaCol-fadeColor.a)<0.05f){
 				fadeTex.color=fadeColor;
-				
+				isFading=false;
 			}
 			
 		}

@@ -43,7 +43,7 @@ public class VinylMode : MonoBehaviour {
 		if (PlayerPrefs.GetInt("gameMode", 1) != 2 ||
 			Application.loadedLevelName.StartsWith("Boss")) {
 				PlayerPrefs.SetInt("gameMode", 1);
-				Destroy(gameObject);
+				Destroy(gameObject); enabled = false;
 				return;
 		}
 		

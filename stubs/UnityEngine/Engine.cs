@@ -276,6 +276,7 @@ namespace UnityEngine
 				return copy;
 			}
 			bool wasDeferring = deferring;
+			int first = pending.Count;
 			deferring = true;
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			GameObject root = CloneTree(src, map, true);
@@ -292,8 +293,8 @@ namespace UnityEngine
 			deferring = wasDeferring;
 			if (!deferring)
 			{
-				List<MonoBehaviour> woken = pending.ToList();
-				pending.Clear();
+				List<MonoBehaviour> woken = pending.GetRange(first, pending.Count - first);
+				pending.RemoveRange(first, woken.Count);
 				foreach (MonoBehaviour mb in woken) Awaken(mb);
 			}
 			return map[original];

@@ -114,7 +114,7 @@ namespace UnityEngine
 		// screenPosition in pixels, origin bottom-left
 		public bool HitTest(Vector3 screenPosition)
 		{
-			return enabled && gameObject.activeInHierarchy && ScreenRectInternal().Contains(screenPosition);
+			return ScreenRectInternal().Contains(screenPosition);
 		}
 
 		// origin bottom-left

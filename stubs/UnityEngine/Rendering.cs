@@ -146,6 +146,7 @@ namespace UnityEngine
 		public void SetColor(string propertyName, Color color) { colorsInternal[propertyName] = color; }
 		public void SetFloat(string propertyName, float value) { floatsInternal[propertyName] = value; }
 		public void SetTexture(string propertyName, Texture texture) { texturesInternal[propertyName] = texture; }
+		public Texture GetTexture(string propertyName) { Texture t; return texturesInternal.TryGetValue(propertyName, out t) ? t : null; }
 	}
 
 	public class Shader : Object
