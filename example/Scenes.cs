@@ -20,7 +20,19 @@ public static partial class Scenes {
 		case "Level1Android": Level1Android(); break;
 		case "TutorialScene": TutorialScene(); break;
 		case "TutorialLevel": TutorialLevel(); break;
+		case "Level6Android": Level6Android(); break;
+		case "Level12Android": Level12Android(); break;
+		case "Level3Android": Level3Android(); break;
+		case "Level2Android": Level2Android(); break;
+		case "Level8Android": Level8Android(); break;
+		case "Level5Android": Level5Android(); break;
+		case "Level7Android": Level7Android(); break;
+		case "Level9Android": Level9Android(); break;
+		case "Level11Android": Level11Android(); break;
 		case "LevelSelect": LevelSelect(); break;
+		case "Boss1Android": Boss1Android(); break;
+		case "Boss2Android": Boss2Android(); break;
+		case "Boss3Android": Boss3Android(); break;
 		}
 	}
 

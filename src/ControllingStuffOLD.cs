@@ -40,6 +40,7 @@ public class ControllingStuffOLD : MonoBehaviour {
 	}
 	
 	void Update () {
+		processNoteCratePool();
 	}
 	
 	public void queueNoteCrateFromPool(Vector3 pos, Quaternion rot,  bool addStuff, Vector3 expPos, float radius, float power){

@@ -279,7 +279,7 @@ public class OgreEnemyBehaviour : MonoBehaviour {
 					if(Physics.Raycast(startR, directR, out hit, 6, mask)){
 						// Spotting also needs the hit on layer 18, and neither the ogre nor the
 						// player inside static environment.
-						if(!alreadySaw && timeCalcPath == 0f && hit.collider.gameObject.layer == 18 && Mathf.Abs(angle1-angle2) < 50f && !PF.isStaticEnv(playerTransf.position) && !PF.isStaticEnv(myTransf.position)){
+						if(!alreadySaw && timeCalcPath == 0f && hit.collider.gameObject.layer == 18 && Mathf.Abs(Mathf.Repeat(angle1-angle2+180f,360f)-180f) < 50f && !PF.isStaticEnv(playerTransf.position) && !PF.isStaticEnv(myTransf.position)){
 							returnRoute = false;
 							animation.CrossFade("Ogre_Alert");
 							alreadySaw = true;

@@ -410,7 +410,7 @@ public class OrcEnemyBehaviour : MonoBehaviour {
 	
 	private RouteNode FindNode (GameObject node) {
 		for (int i = 0; i < allNodes.Count; i++) {
-			if (node.GetInstanceID() == allNodes[i].thisNode.GetInstanceID()) {
+			if (node != null && node.GetInstanceID() == allNodes[i].thisNode.GetInstanceID()) {
 				return allNodes[i];
 			}
 		}
