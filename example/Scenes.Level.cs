@@ -38,6 +38,7 @@ public static partial class Scenes {
 		timer.triggerBoxes = new[]{ box.GetComponent<TriggerBoxController>() };
 		timer.triggerBoom = Particle("TimerBoom");
 		CameraRail(new Vector3(-10, 2.5f, -6), new Vector3(25, 2.5f, -6), new Vector3(50, 3, -6));
+		Sandbox();
 	}
 
 	// The start of a new game: TutorialQuestion asks whether to play the tutorial. A touch on the left half

@@ -59,6 +59,7 @@ public static partial class Scenes {
 		MenuButton(5, 0.2f, 0.2f, 0.28f, 0.2f, 3, "Credits");
 		MenuButton(3, 0.5f, 0.2f, 0.28f, 0.2f, 5, "Quit");
 		MenuButton(6, 0.9f, 0.12f, 0.10f, 0.13f, 6, "Full   version");
+		MenuButton(7, 0.75f, 0.2f, 0.2f, 0.14f, 7, "Sandbox");
 
 		Transform options = Obj("mmOptionMenu").transform;
 		Text("Analytics", 0.1f, 0.75f, "Avoid   double   touching", options);

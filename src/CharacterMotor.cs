@@ -207,7 +207,7 @@ public class CharacterMotor : MonoBehaviour {
 		}else{
 			// No lives left: the level is loaded again, in the same game mode.
 			gameOver = true;
-			GameObject.FindWithTag("MainCamera").GetComponent<GUICamera>().setLoadingScene(Application.loadedLevelName, Application.loadedLevel);
+			GameObject.FindWithTag("MainCamera").GetComponent<GUICamera>().setLoadingScene(Application.loadedLevelName, Application.loadedLevel, "", false, PlayerPrefs.GetInt("useOwnLevel",0) == 1);
 			GameObject.Find("_LOADING").GetComponent<LoadingData>().gameMode = PlayerPrefs.GetInt("gameMode", 1);
 		}
 	}

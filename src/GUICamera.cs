@@ -1040,6 +1040,8 @@ public class GUICamera : MonoBehaviour
 		GameObject.Find("_LOADING").GetComponent<LoadingData>().levelName = name;
 		GameObject.Find("_LOADING").GetComponent<LoadingData>().levelNum = num;
 		GameObject.Find("_LOADING").GetComponent<LoadingData>().showAd = showAds;
+		PlayerPrefs.SetInt("useOwnLevel", useOwn ? 1 : 0);
+		PlayerPrefs.SetInt("useSandbox", sandbox ? 1 : 0);
 		// The loading object is kept across the scene change so the next scene can read the level
 		// data.
 		DontDestroyOnLoad(GameObject.Find("_LOADING"));

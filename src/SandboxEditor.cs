@@ -412,6 +412,8 @@ public class SandboxEditor : MonoBehaviour {
 		GameObject.Find("_LOADING").GetComponent<LoadingData>().levelName = "Level1Android";
 		GameObject.Find("_LOADING").GetComponent<LoadingData>().levelNum = 6;
 		GameObject.Find("_LOADING").GetComponent<LoadingData>().showAd = false;
+		PlayerPrefs.SetInt("useSandbox",0);
+		PlayerPrefs.SetInt("useOwnLevel",1);
 		DontDestroyOnLoad(GameObject.Find("_LOADING"));
 		Application.LoadLevel("Loading");
 	}

@@ -12,6 +12,7 @@ public class SlightMove : MonoBehaviour {
 	private GUITexture             	button4;
 	private GUITexture				button5;
 	private GUITexture              button6;
+	private GUITexture              button7;
 	private GUIText              	button1Text;
 	private GUIText               	button2Text;
 	private GUIText               	button3Text;
@@ -77,6 +78,7 @@ public class SlightMove : MonoBehaviour {
 		button4 = GameObject.Find("Button4").guiTexture;
 		button5 = GameObject.Find("Button5").guiTexture;
 		button6 = GameObject.Find("Button6").guiTexture;
+		button7 = GameObject.Find("Button7").guiTexture;
 		button1Text = GameObject.Find("Button1Text").guiText;
 		button2Text = GameObject.Find("Button2Text").guiText;
 		button3Text = GameObject.Find("Button3Text").guiText;
@@ -500,6 +502,8 @@ public class SlightMove : MonoBehaviour {
 						credits();
 					} else if(button6.enabled && button6.HitTest(touchPos)) {
 						Application.OpenURL("market://details?id=com.ZenreZaEntertainment.THOB.paid");
+					} else if(button7.enabled && button7.HitTest(touchPos)) {
+						setLoadingScene("Level1Android", -1, false, true);
 					} 
 					if(optionsEnabled) {
 						if(backButton.HitTest(touchPos)) {
@@ -591,6 +595,7 @@ public class SlightMove : MonoBehaviour {
 		GameObject.Find("_LOADING").GetComponent<LoadingData>().levelName = name;
 		GameObject.Find("_LOADING").GetComponent<LoadingData>().levelNum = num;
 		GameObject.Find("_LOADING").GetComponent<LoadingData>().showAd = showAds;
+		PlayerPrefs.SetInt("useSandbox", sandboxUse ? 1 : 0);
 		// The fields are set first, and the object is then kept alive across the change to the
 		// "Loading" scene, so the values survive the load.
 		DontDestroyOnLoad(GameObject.Find("_LOADING"));
