@@ -13,12 +13,11 @@ namespace UnityEngine
 	public class AnimationState
 	{
 		internal string nameInternal;
-		// playing, and its blend weight
+		// playing
 		internal bool enabled;
-		internal float weight;
 
 		public WrapMode wrapMode { get; set; }
-		public float length { get; internal set; } = 1f;
+		public float length { get; } = 1f;
 		public float speed { get; set; } = 1f;
 		public float time { get; set; }
 		public int layer { get; set; }
@@ -81,7 +80,6 @@ namespace UnityEngine
 		{
 			AnimationState s = this[animation];
 			s.enabled = true;
-			s.weight = targetWeight;
 		}
 
 		public void Stop()
@@ -95,10 +93,9 @@ namespace UnityEngine
 			foreach (AnimationState o in m_states)
 				if (o != s && (mode == PlayMode.StopAll || o.layer == s.layer)) StopState(o);
 			s.enabled = true;
-			s.weight = 1f;
 		}
 
-		static void StopState(AnimationState s) { s.enabled = false; s.weight = 0f; s.time = 0f; }
+		static void StopState(AnimationState s) { s.enabled = false; s.time = 0f; }
 
 		internal override void TickInternal(float dt)
 		{
@@ -144,8 +141,6 @@ namespace UnityEngine
 		// every clip lasts 1 s (missing art); sound runs in real time, one frame of 1/30 s
 		const float ClipLength = 1f, RealFrame = 1f / 30f;
 
-		// Unity's loop; internal until the host needs it
-		internal bool loop { get; set; }
 		bool m_playing;
 		float m_oneShotLeft;
 
@@ -170,9 +165,7 @@ namespace UnityEngine
 			if (m_oneShotLeft > 0f) m_oneShotLeft -= step;
 			if (!m_playing) return;
 			time += step;
-			if (time < ClipLength) return;
-			if (loop) time = Mathf.Repeat(time, ClipLength);
-			else { m_playing = false; time = 0f; }
+			if (time >= ClipLength) { m_playing = false; time = 0f; }
 		}
 	}
 

@@ -32,7 +32,6 @@ namespace UnityEngine
 		public static bool operator !=(Object x, Object y) { return !(x == y); }
 		public override bool Equals(object other) { return other is Object ? this == (Object)other : ReferenceEquals(other, null) && !this; }
 		public override int GetHashCode() { return id; }
-		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		public static Object Instantiate(Object original) { return Engine.Clone(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation); }
@@ -64,7 +63,6 @@ namespace UnityEngine
 		string tagName = "Untagged";
 		Transform trans;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			objName = name;
@@ -108,7 +106,7 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
-		public Component GetComponent(Type type)
+		internal Component GetComponent(Type type)
 		{
 			foreach (Component c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
 			return null;
@@ -120,7 +118,7 @@ namespace UnityEngine
 		}
 
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		internal void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			if (!live) return;
 			bool received = false;
@@ -184,7 +182,6 @@ namespace UnityEngine
 		public Collider collider { get { return go.collider; } }
 		public GUIText guiText { get { return go.guiText; } }
 		public GUITexture guiTexture { get { return go.guiTexture; } }
-		public Light light { get { return go.light; } }
 		public ParticleSystem particleSystem { get { return go.particleSystem; } }
 		public Renderer renderer { get { return go.renderer; } }
 		public Rigidbody rigidbody { get { return go.rigidbody; } }

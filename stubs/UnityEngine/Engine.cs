@@ -372,7 +372,7 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get; internal set; }
-		public static float time { get; internal set; }
+		internal static float time { get; set; }
 		public static float fixedDeltaTime { get; set; }
 		public static float maximumDeltaTime { get; set; }
 		public static float realtimeSinceStartup { get; internal set; }
@@ -391,9 +391,9 @@ namespace UnityEngine
 		static Time() { ResetInternal(); }
 	}
 
-	public enum ThreadPriority { Low, BelowNormal, Normal, High }
+	public enum ThreadPriority { Low = 0, Normal = 2 }
 	public enum SystemLanguage { Chinese, English }
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight }
+	public enum ScreenOrientation { LandscapeLeft = 3, LandscapeRight = 4 }
 
 	public static class Application
 	{

@@ -39,8 +39,6 @@ namespace UnityEngine
 			public string kind;
 			public Rect rect;
 			public string text;
-
-			public override string ToString() { return kind + " " + text; }
 		}
 
 		public static readonly List<Item> items = new List<Item>();
@@ -142,16 +140,13 @@ namespace UnityEngine
 	{
 		public Color color { get; set; } = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 		public Texture texture { get; set; }
-		// host hook (Unity's pixelInset): pixels added to the box the position and scale give
-		public Rect pixelInset { get; set; }
 
 		// as Unity places it: the scale part (a fraction of the screen) is centred on the position
 		internal override Rect ScreenRectInternal()
 		{
 			Vector3 p = transform.position, s = transform.localScale;
 			float w = s.x * Screen.width, h = s.y * Screen.height;
-			Rect i = pixelInset;
-			return new Rect(p.x * Screen.width - w / 2 + i.x, p.y * Screen.height - h / 2 + i.y, w + i.width, h + i.height);
+			return new Rect(p.x * Screen.width - w / 2, p.y * Screen.height - h / 2, w, h);
 		}
 	}
 }

@@ -9,7 +9,7 @@ namespace UnityEngine
 	// Unity's key numbers, only the keys the scripts and the host use
 	public enum KeyCode
 	{
-		Return = 13, Escape = 27, Space = 32, A = 97, D = 100, S = 115,
+		Return = 13, Space = 32, A = 97, D = 100, S = 115,
 		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, LeftControl = 306
 	}
 

@@ -47,7 +47,6 @@ namespace UnityEngine
 		public static Vector3 right { get { return new Vector3(1, 0, 0); } }
 		public static Vector3 left { get { return new Vector3(-1, 0, 0); } }
 		public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
-		public static Vector3 back { get { return new Vector3(0, 0, -1); } }
 
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 		public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
@@ -64,23 +63,7 @@ namespace UnityEngine
 		{
 			return (float)Math.Acos(Mathf.Clamp(Dot(from.normalized, to.normalized), -1f, 1f)) * Mathf.Rad2Deg;
 		}
-		public static Vector3 Lerp(Vector3 from, Vector3 to, float t) { return from + (to - from) * Mathf.Clamp01(t); }
-		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-		{
-			Vector3 d = target - current;
-			float m = d.magnitude;
-			return m <= maxDistanceDelta || m == 0f ? target : current + d / m * maxDistanceDelta;
-		}
-		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-		public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
-		{
-			return vector.sqrMagnitude > maxLength * maxLength ? vector.normalized * maxLength : vector;
-		}
-		public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-		{
-			float n = Dot(onNormal, onNormal);
-			return n < Mathf.Epsilon ? zero : onNormal * Dot(vector, onNormal) / n;
-		}
+		internal static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 		internal static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }
 		internal static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z)); }
 
@@ -88,7 +71,6 @@ namespace UnityEngine
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-		public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
 		// approximate, as Unity: equal when the difference is shorter than 1e-5
 		public static bool operator ==(Vector3 lhs, Vector3 rhs) { return (lhs - rhs).sqrMagnitude < 9.99999944E-11f; }
@@ -101,7 +83,8 @@ namespace UnityEngine
 
 	public struct Vector4
 	{
-		public float x, y, z, w;
+		public float x, y;
+		internal float z, w;
 
 		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
@@ -135,11 +118,11 @@ namespace UnityEngine
 		// Unity's order: rotate about Z, then X, then Y
 		public static Quaternion Euler(float x, float y, float z)
 		{
-			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
+			return Mul(Mul(AngleAxis(y, Vector3.up), AngleAxis(x, Vector3.right)), AngleAxis(z, Vector3.forward));
 		}
 
 		// inverse of Euler: from the matrix R = Ry * Rx * Rz, m12 = -sin(x), m02/m22 give y, m10/m11 give z
-		public Vector3 eulerAngles
+		internal Vector3 eulerAngles
 		{
 			get
 			{
@@ -176,7 +159,7 @@ namespace UnityEngine
 			return n < 1e-12f ? identity : new Quaternion(-rotation.x / n, -rotation.y / n, -rotation.z / n, rotation.w / n);
 		}
 
-		public static float Angle(Quaternion a, Quaternion b)
+		internal static float Angle(Quaternion a, Quaternion b)
 		{
 			return (float)Math.Acos(Math.Min(Math.Abs(Dot(a, b)), 1f)) * 2f * Mathf.Rad2Deg;
 		}
@@ -262,7 +245,8 @@ namespace UnityEngine
 			return ang == 0f ? to : Slerp(from, to, Math.Min(1f, maxDegreesDelta / ang));
 		}
 
-		public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
+		// Unity's operator * of two rotations (rhs first, then lhs); no script multiplies rotations
+		internal static Quaternion Mul(Quaternion lhs, Quaternion rhs)
 		{
 			return new Quaternion(
 				lhs.w * rhs.x + lhs.x * rhs.w + lhs.y * rhs.z - lhs.z * rhs.y,
@@ -279,9 +263,6 @@ namespace UnityEngine
 			return point + t * rotation.w + Vector3.Cross(u, t);
 		}
 
-		public static bool operator ==(Quaternion lhs, Quaternion rhs) { return Dot(lhs, rhs) > 0.999999f; }
-		public static bool operator !=(Quaternion lhs, Quaternion rhs) { return !(lhs == rhs); }
-
 		public override bool Equals(object other) { return other is Quaternion q && x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w); }
 		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() << 2 ^ z.GetHashCode() >> 2 ^ w.GetHashCode() >> 1; }
 	}
@@ -289,37 +270,26 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public const float PI = (float)Math.PI;
-		public const float Infinity = float.PositiveInfinity;
-		public const float Deg2Rad = PI / 180f;
-		public const float Rad2Deg = 180f / PI;
-		public static readonly float Epsilon = float.Epsilon;
+		internal const float Infinity = float.PositiveInfinity;
+		internal const float Deg2Rad = PI / 180f;
+		internal const float Rad2Deg = 180f / PI;
+		internal static readonly float Epsilon = float.Epsilon;
 
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Cos(float f) { return (float)Math.Cos(f); }
-		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
+		internal static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static int Abs(int value) { return Math.Abs(value); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
-		public static int Max(int a, int b) { return a > b ? a : b; }
-		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
-		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
 		// Unity rounds halves to even, as Math.Round does
 		public static float Round(float f) { return (float)Math.Round(f); }
-		public static int RoundToInt(float f) { return (int)Math.Round(f); }
-		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
-		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
-		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
+		internal static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
+		internal static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
+		internal static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
 		public static float Lerp(float from, float to, float t) { return from + (to - from) * Clamp01(t); }
-		public static float MoveTowards(float current, float target, float maxDelta)
-		{
-			return Math.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
-		}
 		public static float Repeat(float t, float length) { return t - Floor(t / length) * length; }
 		public static bool Approximately(float a, float b)
 		{
@@ -339,15 +309,8 @@ namespace UnityEngine
 		public static Color blue { get { return new Color(0, 0, 1); } }
 		public static Color white { get { return new Color(1, 1, 1); } }
 		public static Color black { get { return new Color(0, 0, 0); } }
-		public static Color yellow { get { return new Color(1, 0.92156863f, 0.015686275f); } }
 		public static Color cyan { get { return new Color(0, 1, 1); } }
 		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f); } }
-
-		public static Color Lerp(Color a, Color b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-		}
 
 		public static Color operator -(Color a, Color b) { return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a); }
 	}
@@ -362,21 +325,19 @@ namespace UnityEngine
 		public float y { get { return m_y; } set { m_y = value; } }
 		public float width { get { return m_w; } set { m_w = value; } }
 		public float height { get { return m_h; } set { m_h = value; } }
-		public float xMin { get { return m_x; } }
-		public float yMin { get { return m_y; } }
-		public float xMax { get { return m_x + m_w; } }
-		public float yMax { get { return m_y + m_h; } }
-		public Vector2 center { get { return new Vector2(m_x + m_w / 2f, m_y + m_h / 2f); } }
+		internal float xMin { get { return m_x; } }
+		internal float yMin { get { return m_y; } }
+		internal float xMax { get { return m_x + m_w; } }
+		internal float yMax { get { return m_y + m_h; } }
 
 		public bool Contains(Vector2 point) { return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax; }
 	}
 
 	public static class Random
 	{
-		static int s_seed;
 		static System.Random s_rng = new System.Random(0);
 
-		public static int seed { get { return s_seed; } set { s_seed = value; s_rng = new System.Random(value); } }
+		internal static int seed { set { s_rng = new System.Random(value); } }
 
 		public static float value { get { return (float)s_rng.NextDouble(); } }
 
@@ -388,28 +349,16 @@ namespace UnityEngine
 			if (min == max) return min;
 			return min < max ? s_rng.Next(min, max) : max + 1 + s_rng.Next(0, min - max);
 		}
-
-		public static Vector3 insideUnitSphere
-		{
-			get
-			{
-				Vector3 p;
-				do p = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (p.sqrMagnitude > 1f);
-				return p;
-			}
-		}
 	}
 
 	public struct Ray
 	{
 		Vector3 m_origin, m_direction;
 
-		public Ray(Vector3 origin, Vector3 direction) { m_origin = origin; m_direction = direction.normalized; }
+		internal Ray(Vector3 origin, Vector3 direction) { m_origin = origin; m_direction = direction.normalized; }
 
-		public Vector3 origin { get { return m_origin; } set { m_origin = value; } }
+		internal Vector3 origin { get { return m_origin; } }
 		public Vector3 direction { get { return m_direction; } set { m_direction = value.normalized; } }
-
-		public Vector3 GetPoint(float distance) { return m_origin + m_direction * distance; }
 	}
 
 	public struct Plane
@@ -418,50 +367,20 @@ namespace UnityEngine
 		float m_distance;
 
 		// distance is along the normal from the plane to the origin: dot(normal, p) + distance == 0 on the plane
-		public Plane(Vector3 inNormal, Vector3 inPoint) { m_normal = inNormal.normalized; m_distance = -Vector3.Dot(m_normal, inPoint); }
+		internal Plane(Vector3 inNormal, Vector3 inPoint) { m_normal = inNormal.normalized; m_distance = -Vector3.Dot(m_normal, inPoint); }
 
-		public Vector3 normal { get { return m_normal; } set { m_normal = value; } }
-		public float distance { get { return m_distance; } set { m_distance = value; } }
+		internal Vector3 normal { get { return m_normal; } }
 
-		public float GetDistanceToPoint(Vector3 inPt) { return Vector3.Dot(m_normal, inPt) + m_distance; }
-
-		public bool Raycast(Ray ray, out float enter)
-		{
-			float a = Vector3.Dot(ray.direction, m_normal);
-			float num = -Vector3.Dot(ray.origin, m_normal) - m_distance;
-			if (Mathf.Approximately(a, 0f)) { enter = 0f; return false; }
-			enter = num / a;
-			return enter > 0f;
-		}
+		internal float GetDistanceToPoint(Vector3 inPt) { return Vector3.Dot(m_normal, inPt) + m_distance; }
 	}
 
 	public struct Bounds
 	{
 		Vector3 m_center, m_extents;
 
-		public Bounds(Vector3 center, Vector3 size) { m_center = center; m_extents = size * 0.5f; }
+		internal Bounds(Vector3 center, Vector3 size) { m_center = center; m_extents = size * 0.5f; }
 
-		public Vector3 center { get { return m_center; } set { m_center = value; } }
-		public Vector3 size { get { return m_extents * 2f; } set { m_extents = value * 0.5f; } }
-		public Vector3 extents { get { return m_extents; } set { m_extents = value; } }
-		public Vector3 min { get { return m_center - m_extents; } }
-		public Vector3 max { get { return m_center + m_extents; } }
-
-		public bool Contains(Vector3 point)
-		{
-			Vector3 lo = min, hi = max;
-			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-		}
-
-		public bool Intersects(Bounds bounds)
-		{
-			Vector3 lo = min, hi = max, blo = bounds.min, bhi = bounds.max;
-			return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
-		}
-
-		public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
-		public void Encapsulate(Bounds bounds) { SetMinMax(Vector3.Min(min, bounds.min), Vector3.Max(max, bounds.max)); }
-
-		void SetMinMax(Vector3 lo, Vector3 hi) { m_extents = (hi - lo) * 0.5f; m_center = lo + m_extents; }
+		internal Vector3 center { get { return m_center; } }
+		internal Vector3 extents { get { return m_extents; } }
 	}
 }

@@ -27,7 +27,7 @@ namespace UnityEngine
 
 		public Vector3 point { get { return m_Point; } set { m_Point = value; } }
 		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-		public float distance { get { return m_Distance; } set { m_Distance = value; } }
+		internal float distance { get { return m_Distance; } }
 		public Collider collider { get { return m_Collider; } }
 		// As in Unity: the transform of the rigidbody the collider belongs to, else the collider's own.
 		public Transform transform
@@ -91,13 +91,8 @@ namespace UnityEngine
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public bool isTrigger { get; set; }
 
-		public Bounds bounds
-		{
-			get { Shape s = ShapeInternal(); return new Bounds((s.lo + s.hi) * 0.5f, s.hi - s.lo); }
-		}
-
 		// The Rigidbody on this object or the nearest parent that has one.
-		public Rigidbody attachedRigidbody
+		internal Rigidbody attachedRigidbody
 		{
 			get
 			{
@@ -173,13 +168,9 @@ namespace UnityEngine
 	// An axis-aligned box 2*radius x height x 2*radius around center; Move slides it axis by axis (y, x, z).
 	public class CharacterController : Collider
 	{
-		CollisionFlags m_Flags;
-
 		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
 		public Vector3 center { get; set; }
-		public bool isGrounded { get { return (m_Flags & CollisionFlags.Below) != 0; } }
-		public CollisionFlags collisionFlags { get { return m_Flags; } }
 
 		internal override Shape ShapeInternal()
 		{
@@ -223,7 +214,6 @@ namespace UnityEngine
 				moved += step; lo += step; hi += step;
 			}
 			transform.position += moved;
-			m_Flags = flags;
 			return flags;
 		}
 
@@ -246,7 +236,6 @@ namespace UnityEngine
 		public bool isKinematic { get; set; }
 		public bool useGravity { get; set; } = true;
 		public float mass { get; set; } = 1f;
-		public float drag { get; set; }
 
 		internal bool MovingInternal { get { return !isKinematic && !sleepingInternal; } }
 
@@ -284,13 +273,12 @@ namespace UnityEngine
 		internal void IntegrateInternal(float dt)
 		{
 			if (useGravity) m_Velocity.y += Physics.GravityY * dt;
-			m_Velocity *= Mathf.Max(0f, 1f - drag * dt);
 			m_AngularVelocity *= Mathf.Max(0f, 1f - AngularDrag * dt);
 			if (m_AngularVelocity.magnitude > MaxAngularVelocity) m_AngularVelocity = m_AngularVelocity.normalized * MaxAngularVelocity;
 			stepVelocityInternal = m_Velocity;
 			transform.position += m_Velocity * dt;
 			float w = m_AngularVelocity.magnitude;
-			if (w > 1e-6f) transform.rotation = Quaternion.AngleAxis(w * dt * Mathf.Rad2Deg, m_AngularVelocity / w) * transform.rotation;
+			if (w > 1e-6f) transform.rotation = Quaternion.Mul(Quaternion.AngleAxis(w * dt * Mathf.Rad2Deg, m_AngularVelocity / w), transform.rotation);
 		}
 
 		// Removes the part of the velocity that goes against n (the contact normal pointing out of the obstacle).
@@ -328,7 +316,7 @@ namespace UnityEngine
 
 		// ---- queries ----
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = -5)
+		internal static bool Raycast(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = -5)
 		{
 			RaycastHit hit;
 			return Raycast(origin, direction, out hit, distance, layerMask);
@@ -339,12 +327,6 @@ namespace UnityEngine
 			List<RaycastHit> hits = Cast(origin, direction, 0f, distance, layerMask, false);
 			hitInfo = hits.Count > 0 ? hits[0] : default(RaycastHit);
 			return hits.Count > 0;
-		}
-
-		public static bool Raycast(Ray ray, float distance = Mathf.Infinity, int layerMask = -5)
-		{
-			RaycastHit hit;
-			return Raycast(ray.origin, ray.direction, out hit, distance, layerMask);
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = -5)

@@ -54,17 +54,6 @@ namespace UnityEngine
 			return transform.position + transform.rotation * p;
 		}
 
-		internal Vector3 WorldToScreenPoint(Vector3 position)
-		{
-			Vector3 v = WorldToViewportPoint(position);
-			return new Vector3(rect.x * Screen.width + v.x * PixelWidth, rect.y * Screen.height + v.y * PixelHeight, v.z);
-		}
-
-		internal Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			return ViewportToWorldPoint(ScreenToViewport(position));
-		}
-
 		Vector3 ScreenToViewport(Vector3 p)
 		{
 			return new Vector3((p.x - rect.x * Screen.width) / PixelWidth, (p.y - rect.y * Screen.height) / PixelHeight, p.z);
@@ -118,21 +107,17 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		internal Shader shaderInternal;
 		internal Dictionary<string, Color> colorsInternal = new Dictionary<string, Color>();
-		internal Dictionary<string, float> floatsInternal = new Dictionary<string, float>();
 		internal Dictionary<string, Texture> texturesInternal = new Dictionary<string, Texture>();
 
-		public Material(Shader shader) { shaderInternal = shader; name = shader != null ? shader.name : "Material"; }
+		public Material(Shader shader) { name = shader != null ? shader.name : "Material"; }
 		internal Material() { name = "Default-Material"; }
 
 		// a copy, as Unity's renderer.material makes
 		internal Material(Material source)
 		{
 			name = source.name + " (Instance)";
-			shaderInternal = source.shaderInternal;
 			colorsInternal = new Dictionary<string, Color>(source.colorsInternal);
-			floatsInternal = new Dictionary<string, float>(source.floatsInternal);
 			texturesInternal = new Dictionary<string, Texture>(source.texturesInternal);
 		}
 
@@ -144,7 +129,7 @@ namespace UnityEngine
 		}
 
 		public void SetColor(string propertyName, Color color) { colorsInternal[propertyName] = color; }
-		public void SetFloat(string propertyName, float value) { floatsInternal[propertyName] = value; }
+		public void SetFloat(string propertyName, float value) { }
 		public void SetTexture(string propertyName, Texture texture) { texturesInternal[propertyName] = texture; }
 		public Texture GetTexture(string propertyName) { Texture t; return texturesInternal.TryGetValue(propertyName, out t) ? t : null; }
 	}
@@ -163,14 +148,11 @@ namespace UnityEngine
 		}
 	}
 
-	public class Texture : Object
-	{
-		internal int widthInternal, heightInternal;
-	}
+	public class Texture : Object { }
 
 	public class Texture2D : Texture
 	{
-		public Texture2D(int width, int height) { widthInternal = width; heightInternal = height; }
+		public Texture2D(int width, int height) { }
 	}
 
 	public class Mesh : Object
@@ -266,18 +248,13 @@ namespace UnityEngine
 
 	public class Terrain : Behaviour
 	{
-		internal Terrain leftInternal, topInternal, rightInternal, bottomInternal;
-
 		public float basemapDistance { get; set; } = 1000f;
 		public float detailObjectDensity { get; set; } = 1f;
 		public float detailObjectDistance { get; set; } = 80f;
 		public float heightmapPixelError { get; set; } = 5f;
 		public int heightmapMaximumLOD { get; set; }
 
-		public void SetNeighbors(Terrain left, Terrain top, Terrain right, Terrain bottom)
-		{
-			leftInternal = left; topInternal = top; rightInternal = right; bottomInternal = bottom;
-		}
+		public void SetNeighbors(Terrain left, Terrain top, Terrain right, Terrain bottom) { }
 	}
 
 	public class TextAsset : Object

@@ -24,13 +24,12 @@ namespace UnityEngine
 		}
 		public Quaternion rotation
 		{
-			get { return parentT == null ? localRot : parentT.rotation * localRot; }
-			set { localRot = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
+			get { return parentT == null ? localRot : Quaternion.Mul(parentT.rotation, localRot); }
+			set { localRot = parentT == null ? value : Quaternion.Mul(Quaternion.Inverse(parentT.rotation), value); }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value.x, value.y, value.z); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 
 		public Transform parent
 		{
@@ -74,14 +73,13 @@ namespace UnityEngine
 			return t;
 		}
 
-		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScaleInternal, p); }
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformPoint(Vector3 p)
+		internal Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScaleInternal, p); }
+		internal Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+		internal Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 l = Quaternion.Inverse(rotation) * (p - position), s = lossyScaleInternal;
 			return new Vector3(Div(l.x, s.x), Div(l.y, s.y), Div(l.z, s.z));
 		}
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
 		{
@@ -91,15 +89,15 @@ namespace UnityEngine
 		public void Rotate(Vector3 eulerAngles, Space relativeTo = Space.Self)
 		{
 			Quaternion q = Quaternion.Euler(eulerAngles.x, eulerAngles.y, eulerAngles.z);
-			if (relativeTo == Space.Self) localRot = localRot * q;
-			else rotation = q * rotation;
+			if (relativeTo == Space.Self) localRot = Quaternion.Mul(localRot, q);
+			else rotation = Quaternion.Mul(q, rotation);
 		}
 		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo = Space.Self) { Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo); }
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
 			Quaternion q = Quaternion.AngleAxis(angle, axis);
 			position = point + q * (position - point);
-			rotation = q * rotation;
+			rotation = Quaternion.Mul(q, rotation);
 		}
 		public void LookAt(Vector3 worldPosition)
 		{
