@@ -35,9 +35,7 @@ public static partial class Scenes {
 		b.zombie = Zombie();
 		GameObject projectile = Obj("ProjectileBoss");
 		projectile.tag = "DeadlyParticle";
-		SphereCollider ball = projectile.AddComponent<SphereCollider>();
-		ball.isTrigger = true;
-		ball.radius = 0.15f;
+		TriggerSphere(projectile, 0.15f);
 		projectile.AddComponent<Light>().enabled = false;
 		projectile.AddComponent<ProjectileBossBehaviour>();
 		b.projectileThrow = Engine.Prefab(projectile);
@@ -64,11 +62,7 @@ public static partial class Scenes {
 	static GameObject Zombie(){
 		GameObject zombie = Obj("Zombie");
 		zombie.tag = "EnemyZombie";
-		CapsuleCollider c = zombie.AddComponent<CapsuleCollider>();
-		c.isTrigger = true;
-		c.radius = 0.3f;
-		c.height = 1.6f;
-		c.center = new Vector3(0, 0.8f, 0);
+		Capsule(zombie, 0.3f, 1.6f, true);
 		zombie.AddComponent<Animation>();
 		GameObject master = Obj("master", Obj("Armature", zombie.transform).transform);
 		master.transform.localPosition = new Vector3(0, 0.8f, 0);
@@ -102,13 +96,8 @@ public static partial class Scenes {
 		boss.transform.localPosition = Vector3.zero;
 		// Touching the boss kills (its melee, state 6, ends only in a respawn); the sphere is its reach.
 		boss.tag = "DeadlyParticle";
-		CapsuleCollider body = boss.AddComponent<CapsuleCollider>();
-		body.radius = 0.6f;
-		body.height = 3;
-		body.center = new Vector3(0, 1.5f, 0);
-		SphereCollider reach = boss.AddComponent<SphereCollider>();
-		reach.isTrigger = true;
-		reach.radius = 1.2f;
+		Capsule(boss, 0.6f, 3, false);
+		SphereCollider reach = TriggerSphere(boss, 1.2f);
 		reach.center = new Vector3(0, 1, 0);
 		boss.AddComponent<Animation>();
 		Boss2Behaviour b = boss.AddComponent<Boss2Behaviour>();
@@ -127,9 +116,7 @@ public static partial class Scenes {
 		GameObject spurt = Obj("Spurt");
 		spurt.tag = "DeadlyParticle";
 		spurt.layer = 13;
-		SphereCollider wave = spurt.AddComponent<SphereCollider>();
-		wave.isTrigger = true;
-		wave.radius = 0.5f;
+		SphereCollider wave = TriggerSphere(spurt, 0.5f);
 		wave.center = new Vector3(0, 0.5f, 0);
 		spurt.AddComponent<Rigidbody>().isKinematic = true;
 		spurt.AddComponent<ParticleSystem>();

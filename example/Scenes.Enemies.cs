@@ -70,6 +70,13 @@ public static partial class Scenes {
 		return go;
 	}
 
+	static SphereCollider TriggerSphere(GameObject go, float radius){
+		SphereCollider c = go.AddComponent<SphereCollider>();
+		c.radius = radius;
+		c.isTrigger = true;
+		return c;
+	}
+
 	static CapsuleCollider Capsule(GameObject go, float radius, float height, bool trigger){
 		CapsuleCollider c = go.AddComponent<CapsuleCollider>();
 		c.radius = radius;
@@ -128,9 +135,7 @@ public static partial class Scenes {
 		Part("RockFlame", rock.transform).AddComponent<ParticleSystem>();
 		GameObject hit = Part("RockHit", rock.transform);
 		hit.tag = "HardRock";
-		SphereCollider c = hit.AddComponent<SphereCollider>();
-		c.radius = 0.3f;
-		c.isTrigger = true;
+		TriggerSphere(hit, 0.3f);
 		rock.AddComponent<ThrowRockBehaviour>();
 		return Engine.Prefab(rock);
 	}
@@ -341,9 +346,7 @@ public static partial class Scenes {
 		GameObject head = Part("Head1", stem4);
 		head.tag = "EnemyFlower";
 		head.transform.localPosition = new Vector3(0, 0.8f, 0.5f);
-		SphereCollider bite = head.AddComponent<SphereCollider>();
-		bite.radius = 0.4f;
-		bite.isTrigger = true;
+		TriggerSphere(head, 0.4f);
 		Part("Zzz", head.transform).AddComponent<ParticleSystem>().Play();
 		flower.AddComponent<FlowerEnemyBehaviour>();
 		return flower;
@@ -380,23 +383,27 @@ public static partial class Scenes {
 
 	public static GameObject Bat(Vector3 post){
 		GameObject bat = Enemy("Bat", "EnemyBat", post);
-		SphereCollider c = bat.AddComponent<SphereCollider>();
-		c.radius = 0.25f;
-		c.isTrigger = true;
+		TriggerSphere(bat, 0.25f);
 		bat.AddComponent<MCBehaviour>();
 		return bat;
 	}
 
-	// The pooled sword as it rests in the pool (PirateSwordBehaviour.resetObject's state): script and
-	// collider off, a kinematic trigger tagged EnemySword; flames and a shadow below it.
-	static GameObject PirateSword(){
-		GameObject sword = Obj("PirateSword");
-		sword.tag = "EnemySword";
-		BoxCollider c = sword.AddComponent<BoxCollider>();
-		c.size = new Vector3(0.8f, 0.1f, 0.2f);
+	// A thrown weapon as it rests in its pool (its script's resetObject state): tagged EnemySword, a kinematic
+	// trigger whose collider is off; its script, added by the caller, is off too.
+	static GameObject Thrown(string name, Vector3 size){
+		GameObject thrown = Obj(name);
+		thrown.tag = "EnemySword";
+		BoxCollider c = thrown.AddComponent<BoxCollider>();
+		c.size = size;
 		c.isTrigger = true;
 		c.enabled = false;
-		sword.AddComponent<Rigidbody>().isKinematic = true;
+		thrown.AddComponent<Rigidbody>().isKinematic = true;
+		return thrown;
+	}
+
+	// The pooled sword, with flames and a shadow below it.
+	static GameObject PirateSword(){
+		GameObject sword = Thrown("PirateSword", new Vector3(0.8f, 0.1f, 0.2f));
 		Part("Flames", sword.transform).AddComponent<ParticleSystem>();
 		Part("Shadow", sword.transform);
 		sword.AddComponent<PirateSwordBehaviour>().enabled = false;
@@ -454,15 +461,9 @@ public static partial class Scenes {
 		return archer;
 	}
 
-	// The pooled arrow, at rest as ShootingArrow.resetObject leaves it.
+	// The pooled arrow.
 	static GameObject Arrow(){
-		GameObject arrow = Obj("Arrow");
-		arrow.tag = "EnemySword";
-		BoxCollider c = arrow.AddComponent<BoxCollider>();
-		c.size = new Vector3(0.1f, 0.1f, 0.6f);
-		c.isTrigger = true;
-		c.enabled = false;
-		arrow.AddComponent<Rigidbody>().isKinematic = true;
+		GameObject arrow = Thrown("Arrow", new Vector3(0.1f, 0.1f, 0.6f));
 		arrow.AddComponent<ShootingArrow>().enabled = false;
 		return Engine.Prefab(arrow);
 	}
@@ -535,9 +536,7 @@ public static partial class Scenes {
 		Part("Mushroom2", group.transform).transform.position = second;
 		GameObject poison = Part("Poison", group.transform);
 		poison.tag = "DeadlyParticle";
-		SphereCollider c = poison.AddComponent<SphereCollider>();
-		c.radius = 0.5f;
-		c.isTrigger = true;
+		TriggerSphere(poison, 0.5f);
 		poison.AddComponent<ParticleSystem>();
 		Part("Skull", group.transform).AddComponent<ParticleSystem>().loop = false;
 		group.AddComponent<DeadlyMushroomsBehaviour>();

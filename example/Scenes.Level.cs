@@ -1,7 +1,8 @@
 // Builders for the level scenes: Level() makes the objects every level's scripts look up (the player with its
 // scripts and children, Controller with its pools, CheckpointManager, the camera with GUICamera, the HUD, the
 // vinyl-mode objects, ground); Crate, Note, Treasure, Crystal, TimePlate and CameraRail place the rest.
-// Level1Android, TutorialScene and TutorialLevel are built from them.
+// Level1Android (with the tutorial's help areas) is built from them. TutorialScene and TutorialQuestion, the
+// scenes New game passes through on its way there, are here too.
 using UnityEngine;
 
 public static partial class Scenes {
@@ -27,23 +28,27 @@ public static partial class Scenes {
 		Crystal(new Vector3(level1Crystal, 0.5f, 0));
 		TimePlate(3, new Vector3(level1TimePlate, 0.5f, 0));
 		// A countdown box: TimerKill (on the player) counts 10 s down, the HUD shows it, and at zero it kills.
-		GameObject box = Obj("CountdownBox");
-		box.transform.position = new Vector3(level1Countdown, 1, 0);
-		box.transform.localScale = new Vector3(1, 2, 4);
-		box.AddComponent<BoxCollider>().isTrigger = true;
-		box.AddComponent<TriggerBoxController>().checkTag = "Player";
-		box.AddComponent<TimerStartBehaviour>();
+		TriggerBoxController box = TriggerBox("CountdownBox", new Vector3(level1Countdown, 1, 0), new Vector3(1, 2, 4));
+		box.gameObject.AddComponent<TimerStartBehaviour>();
 		Obj("LavaSound").AddComponent<AudioSource>();
 		TimerKill timer = player.AddComponent<TimerKill>();
-		timer.triggerBoxes = new[]{ box.GetComponent<TriggerBoxController>() };
+		timer.triggerBoxes = new[]{ box };
 		timer.triggerBoom = Particle("TimerBoom");
 		CameraRail(new Vector3(-10, 2.5f, -6), new Vector3(25, 2.5f, -6), new Vector3(50, 3, -6));
+		TutorialHelp();
 		Sandbox();
 	}
 
-	// The start of a new game: TutorialQuestion asks whether to play the tutorial. A touch on the left half
-	// (YES) loads the next build index (TutorialLevel), on the right half (NO) the one after (Level1Android).
+	// The start of a new game (SlightMove's New game loads it by name): Tutorial hands over on its first frame,
+	// through Loading, to build index 5, the question. Its Start hides the GUIText of its object.
 	static void TutorialScene(){
+		Obj("_LOADING").AddComponent<LoadingData>();
+		Text("Tutorial", 0.4f, 0.5f, "Tutorial").gameObject.AddComponent<Tutorial>();
+	}
+
+	// TutorialQuestion asks whether to play the tutorial. A touch on the left half (YES) loads the next build
+	// index (Level1Android, with the tutorial's help areas), on the right half (NO) the one after (LevelSelect).
+	static void TutorialQuestion(){
 		MainCamera();
 		Obj("_LOADING").AddComponent<LoadingData>();
 		Text("textShow", 0.2f, 0.7f, "Do   you   want   to   play   the   tutorial ?");
@@ -52,30 +57,28 @@ public static partial class Scenes {
 		Obj("Question").AddComponent<TutorialQuestion>();
 	}
 
-	// A level whose help triggers (tag "Player") open the tutorial dialog, one line each.
+	// The tutorial in Level1Android: the dialog ("Tutorial", as TriggerHelpText finds it) and its help areas (tag
+	// "Player"), one line each, left of the start, off the way to the crates. The areas are the dialog's children,
+	// so the sandbox editor, which keeps what has a collider, removes them with it.
 	public static readonly string[] tutorialLines = {
 		"Move   Buku   with   the   joypad   on   the   left .",
 		"Tap   the   jump   button   on   the   right   to   jump .",
 		"Punch   crates   with   the   attack   button   to   break   them ."
 	};
+	public static readonly float[] level1HelpAreas = { -2, -5, -8 };
 
-	static void TutorialLevel(){
-		Level("TutorialLevel");
+	static void TutorialHelp(){
 		TutorialDialog dialog = Obj("Tutorial").AddComponent<TutorialDialog>();
 		dialog.helpLines = tutorialLines;
 		dialog.dialogBack = new Texture2D(1, 1);
 		for(int i = 0; i < tutorialLines.Length; i++){
-			GameObject area = Obj("HelpArea" + i);
-			area.transform.position = new Vector3(2 + 6 * i, 1, 0);
-			area.transform.localScale = new Vector3(1, 2, 4);
-			area.AddComponent<BoxCollider>().isTrigger = true;
+			GameObject area = Block("HelpArea" + i, new Vector3(level1HelpAreas[i], 1, 0), new Vector3(1, 2, 4));
+			area.transform.parent = dialog.transform;
+			area.collider.isTrigger = true;
 			TriggerHelpText help = area.AddComponent<TriggerHelpText>();
 			help.checkTag = "Player";
 			help.areaNumber = i;
 		}
-		for(int i = 0; i < level1Notes.Length; i++) Note(new Vector3(4 + level1Notes[i], 0.5f, 0));
-		Crate("Crates", new Vector3(15, 0.5f, 0));
-		Crystal(new Vector3(20, 0.5f, 0));
 	}
 
 	// The objects every level's scripts look up. sceneName is the level being built: a boss level
@@ -292,9 +295,7 @@ public static partial class Scenes {
 		note.layer = 9;
 		note.tag = "Notes";
 		note.transform.rotation = Quaternion.Euler(90, 0, 0);
-		SphereCollider c = note.AddComponent<SphereCollider>();
-		c.isTrigger = true;
-		c.radius = 0.2f;
+		TriggerSphere(note, 0.2f);
 		note.AddComponent<Rigidbody>().isKinematic = true;
 		Obj("FakeShadow", note.transform);
 		note.AddComponent<MusicNoteBehaviour>();

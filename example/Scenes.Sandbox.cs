@@ -42,10 +42,7 @@ public static partial class Scenes {
 		editor.flowerEnemyObj = SandboxFlower(false);
 		GameObject start = Obj("PlayerStart");
 		start.tag = "Player";
-		CapsuleCollider body = start.AddComponent<CapsuleCollider>();
-		body.radius = 0.1f;
-		body.height = 0.5f;
-		body.center = new Vector3(0, 0.25f, 0);
+		Capsule(start, 0.1f, 0.5f, false);
 		editor.playerObj = Engine.Prefab(start);
 		// The GUI's textures, each named after its field.
 		foreach(System.Reflection.FieldInfo f in typeof(SandboxEditor).GetFields()){

@@ -5,7 +5,7 @@ using UnityEngine;
 public static partial class Scenes {
 	// The build settings: index -> scene name, for LoadLevel by number.
 	public static readonly string[] levels = {
-		"Logo", "Loading", "ErrorScreen", "MainMenuAndroid", "TutorialScene", "TutorialLevel", "Level1Android", "LevelSelect", "CreditsAndroid",
+		"Logo", "Loading", "ErrorScreen", "MainMenuAndroid", "TutorialScene", "TutorialQuestion", "Level1Android", "LevelSelect", "CreditsAndroid",
 		"Level2Android", "Level3Android", "Level5Android", "Level6Android", "Level7Android", "Level8Android", "Level9Android", "Level11Android", "Level12Android",
 		"Boss1Android", "Boss2Android", "Boss3Android"
 	};
@@ -19,7 +19,7 @@ public static partial class Scenes {
 		case "MainMenuAndroid": MainMenuAndroid(); break;
 		case "Level1Android": Level1Android(); break;
 		case "TutorialScene": TutorialScene(); break;
-		case "TutorialLevel": TutorialLevel(); break;
+		case "TutorialQuestion": TutorialQuestion(); break;
 		case "Level6Android": Level6Android(); break;
 		case "Level12Android": Level12Android(); break;
 		case "Level3Android": Level3Android(); break;

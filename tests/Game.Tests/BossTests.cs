@@ -3,15 +3,11 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Play;
 
 public class BossTests : IDisposable {
 	// The intros set a static flag that outlives the scene; a test that stops mid-intro must not leave it set.
 	public void Dispose(){ LevelController.isInCutscene = false; }
-
-	static bool RunUntil(Func<bool> done, int frames){
-		for(int i = 0; i < frames && !done(); i++) Engine.Frame();
-		return done();
-	}
 
 	// A rock under the player's start: the boss's throws land at floor height and miss a player on it.
 	// Placed before the scene's first Start, so the checkpoint is taken on it.
@@ -25,18 +21,6 @@ public class BossTests : IDisposable {
 		return player;
 	}
 
-	// The joystick axes that walk the player towards a point as the camera sees it; none when already there.
-	static void Steer(GameObject player, Vector3 target){
-		Vector3 d = target - player.transform.position;
-		d.y = 0;
-		Vector3 f = Camera.main.transform.forward;
-		f.y = 0;
-		f.Normalize();
-		d = d.magnitude < 0.05f ? Vector3.zero : d.normalized;
-		Input.SetAxis("Horizontal", Vector3.Dot(d, Vector3.Cross(Vector3.up, f)));
-		Input.SetAxis("Vertical", Vector3.Dot(d, f));
-	}
-
 	// Walks up to the boss and punches until it has lost a life (or the frames run out).
 	static void Punch(GameObject player, Boss1Behaviour boss){
 		int lives = boss.getLives();
@@ -44,12 +28,12 @@ public class BossTests : IDisposable {
 			Vector3 d = boss.transform.position - player.transform.position;
 			d.y = 0;
 			bool near = d.magnitude < 1f;
-			Steer(player, near ? player.transform.position : boss.transform.position);
+			Steer(near ? player.transform.position : boss.transform.position);
 			Input.SetKey(KeyCode.LeftControl, near && i % 4 < 2);
 			Engine.Frame();
 		}
 		Input.SetKey(KeyCode.LeftControl, false);
-		Steer(player, player.transform.position);
+		Steer(player.transform.position);
 	}
 
 	static int HudBossLives(){
@@ -74,15 +58,15 @@ public class BossTests : IDisposable {
 		Assert.False(cm.canControl);
 		Assert.False(bridges.activeSelf);
 		Assert.False(GameObject.Find("GUICamera/Pause").guiTexture.enabled);
-		Assert.True(RunUntil(() => Camera.main.GetComponent<CutsceneBoss1>() == null, 300));
+		Assert.True(Until(() => Camera.main.GetComponent<CutsceneBoss1>() == null, 300));
 		Assert.False(LevelController.isInCutscene);
 		Assert.True(cm.canControl);
 		Assert.Equal(cameraStart, Camera.main.transform.position);
-		Assert.True(RunUntil(() => GameObject.Find("CutsceneZombies") == null, 30));
+		Assert.True(Until(() => GameObject.Find("CutsceneZombies") == null, 30));
 
-		Assert.True(RunUntil(() => Count<ProjectileBossBehaviour>() > 0, 90));
+		Assert.True(Until(() => Count<ProjectileBossBehaviour>() > 0, 90));
 		for(int hit = 1; hit <= 3; hit++){
-			Assert.True(RunUntil(boss.isVulnerable, 1000));
+			Assert.True(Until(boss.isVulnerable, 1000));
 			Assert.True(bridges.activeSelf);
 			Assert.True(Count<ZombieBehaviour>() >= 2);
 			Assert.Equal(4 - hit, HudBossLives());
@@ -90,12 +74,12 @@ public class BossTests : IDisposable {
 			Assert.Equal(3 - hit, boss.getLives());
 			Engine.Frame();
 			Assert.Equal(3 - hit, HudBossLives());
-			if(hit < 3) Assert.True(RunUntil(() => cm.enabled && cm.IsGrounded() && player.transform.position.y > 0.9f, 150));
+			if(hit < 3) Assert.True(Until(() => cm.enabled && cm.IsGrounded() && player.transform.position.y > 0.9f, 150));
 		}
-		Assert.True(RunUntil(() => boss.CompareTag("Crystal"), 10));
+		Assert.True(Until(() => boss.CompareTag("Crystal"), 10));
 		Assert.True(boss.collider.isTrigger);
 		Assert.False(boss.enabled);
-		Assert.True(RunUntil(() => { Steer(player, boss.transform.position); return cm.isLevelFinished(); }, 30));
+		Assert.True(WalkTo(() => boss.transform.position, 0, 30, cm.isLevelFinished));
 		Assert.True(SavedGameData.hasCompletedLevel(SavedGameData.findIndexOfLevelName("Boss1Android")));
 		Assert.False(cm.isPlayerDead());
 		Assert.Empty(Engine.errors);
@@ -112,16 +96,16 @@ public class BossTests : IDisposable {
 		Host.Frames(2);
 		Assert.True(LevelController.isInCutscene);
 		Assert.False(cm.canControl);
-		Assert.True(RunUntil(() => !tree.rigidbody.isKinematic, 200));
-		Assert.True(RunUntil(() => cam.GetComponent<CutsceneBoss2>() == null, 300));
+		Assert.True(Until(() => !tree.rigidbody.isKinematic, 200));
+		Assert.True(Until(() => cam.GetComponent<CutsceneBoss2>() == null, 300));
 		Assert.False(tree.activeSelf);
 		Assert.False(LevelController.isInCutscene);
 		Assert.True(cm.canControl);
 		Assert.Equal(Scenes.boss2Base, boss.transform.position);
 		// The sphere camera keeps its distance from the arena's centre on the player's side, looking at the player.
 		float radius = Flat(cam.position - Scenes.boss2Base).magnitude;
-		for(int i = 0; i < 10; i++){ Steer(player, player.transform.position + Vector3.right); Engine.Frame(); }
-		Steer(player, player.transform.position);
+		for(int i = 0; i < 10; i++){ Steer(player.transform.position + Vector3.right); Engine.Frame(); }
+		Steer(player.transform.position);
 		Engine.Frame();
 		Assert.True(player.transform.position.x > 1);
 		Assert.Equal(radius, Flat(cam.position - Scenes.boss2Base).magnitude, 3);
@@ -131,26 +115,26 @@ public class BossTests : IDisposable {
 		// The boss's melee sends its spurt at the player: the first cage in its way opens, only that one.
 		GameObject door1 = GameObject.Find("Cage1/Door"), door2 = GameObject.Find("Cage2/Door");
 		Transform monster = GameObject.Find("CageMonster1").transform;
-		Assert.True(RunUntil(() => !door1.activeSelf, 200));
-		Assert.True(RunUntil(() => boss.getLives() == 2, 100));
+		Assert.True(Until(() => !door1.activeSelf, 200));
+		Assert.True(Until(() => boss.getLives() == 2, 100));
 		Assert.True(Vector3.Distance(monster.position, boss.transform.position) < 1.6f);
 		Assert.True(door2.activeSelf);
 		Engine.Frame();
 		Assert.Equal(2, HudBossLives());
-		Assert.True(RunUntil(() => monster.position == new Vector3(-10, -10, -10), 200));
+		Assert.True(Until(() => monster.position == new Vector3(-10, -10, -10), 200));
 
 		// The crates rise to 2.5 above the boss, orbit it 2 away, go up 4 more and fall one by one on the player.
 		Transform crate = GameObject.Find("DeadCrateBoss0").transform;
-		Assert.True(RunUntil(() => crate.position.y == 2.5f && Mathf.Abs(Flat(crate.position - Scenes.boss2Base).magnitude - 2) < 0.01f, 200));
+		Assert.True(Until(() => crate.position.y == 2.5f && Mathf.Abs(Flat(crate.position - Scenes.boss2Base).magnitude - 2) < 0.01f, 200));
 		Vector3 orbit = crate.position;
 		Engine.Frame();
 		Assert.NotEqual(orbit, crate.position);
 		Assert.Equal(2, Flat(crate.position - Scenes.boss2Base).magnitude, 2);
-		Assert.True(RunUntil(() => crate.position.y > 6.5f, 300));
-		Assert.True(RunUntil(cm.isPlayerDead, 300));
+		Assert.True(Until(() => crate.position.y > 6.5f, 300));
+		Assert.True(Until(cm.isPlayerDead, 300));
 		Assert.StartsWith("DeadCrateBoss", cm.getLastHit().name);
 		// The respawn puts the fight back: lives, the cage and its monster.
-		Assert.True(RunUntil(() => !cm.isPlayerDead(), 120));
+		Assert.True(Until(() => !cm.isPlayerDead(), 120));
 		Assert.Equal(3, boss.getLives());
 		Assert.True(door1.activeSelf);
 		Assert.Equal(Scenes.boss2Cages[0], monster.position);
@@ -164,12 +148,12 @@ public class BossTests : IDisposable {
 		CharacterMotor cm = player.GetComponent<CharacterMotor>();
 		Boss2Behaviour boss = GameObject.Find("Boss").GetComponent<Boss2Behaviour>();
 		for(int lives = 2; lives >= 0; lives--){
-			Assert.True(RunUntil(() => boss.getLives() == lives, 1500));
+			Assert.True(Until(() => boss.getLives() == lives, 1500));
 			Assert.False(GameObject.Find("Cage" + (3 - lives) + "/Door"));
 		}
-		Assert.True(RunUntil(() => boss.CompareTag("Crystal"), 60));
+		Assert.True(Until(() => boss.CompareTag("Crystal"), 60));
 		Assert.Equal(20, boss.GetComponent<SphereCollider>().radius);
-		Assert.True(RunUntil(cm.isLevelFinished, 5));
+		Assert.True(Until(cm.isLevelFinished, 5));
 		Assert.True(SavedGameData.hasCompletedLevel(SavedGameData.findIndexOfLevelName("Boss2Android")));
 		Assert.False(cm.isPlayerDead());
 		Assert.Empty(Engine.errors);
@@ -181,15 +165,15 @@ public class BossTests : IDisposable {
 		OnRock(1);
 		Boss1Behaviour boss = GameObject.Find("Boss").GetComponent<Boss1Behaviour>();
 		GameObject bridges = GameObject.Find("JumpBridges1");
-		Assert.True(RunUntil(boss.isVulnerable, 1000));
+		Assert.True(Until(boss.isVulnerable, 1000));
 		Assert.Equal(2, Count<ZombieBehaviour>());
 		Host.Frames(325);
 		Assert.True(boss.isVulnerable());
-		Assert.True(RunUntil(() => !boss.isVulnerable(), 10));
+		Assert.True(Until(() => !boss.isVulnerable(), 10));
 		Engine.Frame();
 		Assert.False(bridges.activeSelf);
 		Assert.Equal(0, Count<ZombieBehaviour>());
-		Assert.True(RunUntil(boss.isVulnerable, 600));
+		Assert.True(Until(boss.isVulnerable, 600));
 		Assert.Equal(2, Count<ZombieBehaviour>());
 		Assert.Equal(3, boss.getLives());
 	}
@@ -201,24 +185,24 @@ public class BossTests : IDisposable {
 		CharacterMotor cm = player.GetComponent<CharacterMotor>();
 		Boss1Behaviour boss = GameObject.Find("Boss").GetComponent<Boss1Behaviour>();
 		Vector3 cameraStart = Camera.main.transform.position;
-		Assert.True(RunUntil(boss.isVulnerable, 1000));
+		Assert.True(Until(boss.isVulnerable, 1000));
 		Punch(player, boss);
 		Assert.Equal(2, boss.getLives());
-		Assert.True(RunUntil(() => cm.enabled && cm.IsGrounded() && player.transform.position.y > 0.9f, 150));
+		Assert.True(Until(() => cm.enabled && cm.IsGrounded() && player.transform.position.y > 0.9f, 150));
 		// Off the rock, where the throws land.
-		for(int i = 0; i < 20; i++){ Steer(player, new Vector3(-6, 0, -4)); Engine.Frame(); }
-		Steer(player, player.transform.position);
-		Assert.True(RunUntil(cm.isPlayerDead, 600));
+		for(int i = 0; i < 20; i++){ Steer(new Vector3(-6, 0, -4)); Engine.Frame(); }
+		Steer(player.transform.position);
+		Assert.True(Until(cm.isPlayerDead, 600));
 		Assert.Equal("ProjectileBoss(Clone)", cm.getLastHit().name);
 		Engine.Frame();
 		Assert.True(boss.animation.IsPlaying("jump"));
-		Assert.True(RunUntil(() => !cm.isPlayerDead(), 120));
+		Assert.True(Until(() => !cm.isPlayerDead(), 120));
 		Engine.Frame();
 		Assert.Equal(3, boss.getLives());
 		Assert.Equal(0, Count<ProjectileBossBehaviour>());
 		Assert.Equal(0, Count<ZombieBehaviour>());
 		Assert.Equal(cameraStart, Camera.main.transform.position);
-		Assert.True(RunUntil(() => Count<ProjectileBossBehaviour>() > 0, 90));
+		Assert.True(Until(() => Count<ProjectileBossBehaviour>() > 0, 90));
 		Assert.Empty(Engine.errors);
 	}
 
@@ -228,30 +212,30 @@ public class BossTests : IDisposable {
 		GameObject player = OnRock(1);
 		CharacterMotor cm = player.GetComponent<CharacterMotor>();
 		Boss1Behaviour boss = GameObject.Find("Boss").GetComponent<Boss1Behaviour>();
-		Assert.True(RunUntil(boss.isVulnerable, 1000));
+		Assert.True(Until(boss.isVulnerable, 1000));
 		ZombieBehaviour near = ((ZombieBehaviour[])Object.FindObjectsOfType(typeof(ZombieBehaviour))).OrderBy(z => z.transform.position.x).Last();
 		Vector3 start = near.transform.position;
-		Assert.False(RunUntil(() => { Steer(player, new Vector3(-9.5f, 0, 3)); return near.transform.position != start; }, 60));
+		Assert.False(Until(() => { Steer(new Vector3(-9.5f, 0, 3)); return near.transform.position != start; }, 60));
 		Assert.True(player.transform.position.x < -9.2f);
-		for(int i = 0; i < 10; i++){ Steer(player, new Vector3(-11, 0, 3)); Engine.Frame(); }
+		for(int i = 0; i < 10; i++){ Steer(new Vector3(-11, 0, 3)); Engine.Frame(); }
 		Vector3 before = near.transform.position;
 		Engine.Frame();
 		Assert.Equal(0.7f / 30, Vector3.Distance(before, near.transform.position), 3);
 		for(int i = 0; i < 120 && !near.getDead(); i++){
 			bool close = Vector3.Distance(player.transform.position, near.transform.position) < 0.9f;
-			Steer(player, close ? player.transform.position : near.transform.position);
+			Steer(close ? player.transform.position : near.transform.position);
 			Input.SetKey(KeyCode.LeftControl, close && i % 4 < 2);
 			Engine.Frame();
 		}
 		Input.SetKey(KeyCode.LeftControl, false);
-		Steer(player, player.transform.position);
+		Steer(player.transform.position);
 		Assert.True(near.getDead());
 		Assert.False(near.collider.enabled);
 		float scale = near.transform.localScale.x;
 		Engine.Frame();
 		Assert.True(near.transform.localScale.x < scale);
-		Assert.True(RunUntil(() => near == null, 76));
-		Assert.True(RunUntil(cm.isPlayerDead, 300));
+		Assert.True(Until(() => near == null, 76));
+		Assert.True(Until(cm.isPlayerDead, 300));
 		Assert.Equal("Zombie(Clone)", cm.getLastHit().name);
 	}
 
@@ -263,13 +247,13 @@ public class BossTests : IDisposable {
 		Transform boss = GameObject.Find("Boss").transform;
 		Transform[] crates = Enumerable.Range(0, 6).Select(i => GameObject.Find("DeadCrateBoss" + i).transform).ToArray();
 		Vector3[] start = crates.Select(c => c.position).ToArray();
-		Assert.True(RunUntil(() => crates[1].position.y > 2, 1000));
+		Assert.True(Until(() => crates[1].position.y > 2, 1000));
 		Assert.True(crates[0].position.y > 2);
 		for(int i = 2; i < 6; i++) Assert.Equal(start[i], crates[i].position);
 		// Frames in which the boss runs away from its base (towards the player).
 		int running = 0;
 		float distance = 0;
-		Assert.True(RunUntil(() => {
+		Assert.True(Until(() => {
 			float d = Flat(boss.position - Scenes.boss2Base).magnitude;
 			if(d > distance + 0.001f) running++;
 			distance = d;

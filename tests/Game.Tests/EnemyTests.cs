@@ -2,48 +2,15 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class EnemyTests {
-	static CharacterMotor Motor(){ return GameObject.FindWithTag("Player").GetComponent<CharacterMotor>(); }
-	static Transform PlayerT(){ return GameObject.FindWithTag("Player").transform; }
-
-	// Frames until the condition holds (at most max); true if it did.
-	static bool Until(System.Func<bool> done, int max){
-		for(int i = 0; i < max; i++){
-			if(done()) return true;
-			Engine.Frame();
-		}
-		return done();
-	}
-
-	// Steers the player with the axes (relative to the camera) until it is within dist of the target (false
-	// if it dies first).
-	internal static bool WalkTo(System.Func<Vector3> target, float dist, int max = 300){
-		try {
-			return Until(() => {
-				if(Motor().isPlayerDead()) return true;
-				Vector3 d = target() - PlayerT().position;
-				d.y = 0;
-				if(d.magnitude < dist) return true;
-				Vector3 f = Camera.main.transform.forward;
-				f.y = 0;
-				f.Normalize();
-				d.Normalize();
-				Input.SetAxis("Horizontal", Vector3.Dot(d, Vector3.Cross(Vector3.up, f)));
-				Input.SetAxis("Vertical", Vector3.Dot(d, f));
-				return false;
-			}, max) && !Motor().isPlayerDead();
-		} finally {
-			Input.SetAxis("Horizontal", float.NaN);
-			Input.SetAxis("Vertical", float.NaN);
-		}
-	}
-
-	// Dies and waits for the respawn at the last checkpoint.
-	static void DieAndRespawn(){
-		CharacterMotor cm = Motor();
-		cm.killPlayer();
-		Assert.True(Until(() => !cm.isPlayerDead(), 200));
+	// A dead enemy is put away (its object switched off) within frames; the player's respawn brings it back, alive.
+	static void GoneThenBack(GameObject enemy, int frames, System.Func<bool> dead = null){
+		Assert.True(Until(() => !enemy.activeSelf, frames));
+		DieAndRespawn();
+		Assert.True(enemy.activeSelf);
+		if(dead != null) Assert.False(dead());
 	}
 
 	// ---- Ogre and A* (Level6Android) ----
@@ -131,7 +98,7 @@ public class EnemyTests {
 		Host.Start("Level6Android");
 		Transform ogre = GameObject.Find("Ogre").transform;
 		Assert.True(WalkTo(() => ogre.position, 5.5f, 60));
-		Assert.True(Until(() => ogre.animation.IsPlaying("Ogre_Run") && Flat(ogre.position, PlayerT().position) < 4, 60));
+		Assert.True(Until(() => ogre.animation.IsPlaying("Ogre_Run") && Flat(ogre.position, Player().position) < 4, 60));
 		// Round the pillar's end to behind it.
 		Assert.True(WalkTo(() => Scenes.level6Pillar + new Vector3(-2, 0, 0), 0.2f));
 		Assert.True(WalkTo(() => Scenes.level6Pillar + new Vector3(-0.7f, 0, 1.3f), 0.2f));
@@ -167,11 +134,8 @@ public class EnemyTests {
 		Rigidbody spine = ogre.Find("Root_JNT/Spine1_JNT").rigidbody;
 		Assert.False(spine.isKinematic);
 		Assert.True(spine.velocity.magnitude > 1);
-		Assert.True(Until(() => !ogreObj.activeSelf, 60));
 
-		DieAndRespawn();
-		Assert.True(ogreObj.activeSelf);
-		Assert.False(ob.getDead());
+		GoneThenBack(ogreObj, 60, ob.getDead);
 		Assert.Equal(start, ogre.position);
 		Assert.True(spine.isKinematic);
 		Assert.Empty(Engine.errors);
@@ -179,8 +143,9 @@ public class EnemyTests {
 
 	// ---- Ogre2 and its rocks (Level3Android) ----
 
-	static ThrowRockBehaviour FlyingRock(){
-		return Object.FindObjectsOfType(typeof(ThrowRockBehaviour)).Cast<ThrowRockBehaviour>().FirstOrDefault(r => r.enabled);
+	// The one of its pool that is under way.
+	static T Flying<T>() where T : Behaviour {
+		return Object.FindObjectsOfType(typeof(T)).Cast<T>().FirstOrDefault(b => b.enabled);
 	}
 
 	[Fact]
@@ -189,10 +154,10 @@ public class EnemyTests {
 		Transform ogre = GameObject.Find("Ogre2").transform;
 		CharacterMotor cm = Motor();
 		Host.Frames(60);
-		Assert.Null(FlyingRock());
+		Assert.Null(Flying<ThrowRockBehaviour>());
 		Assert.True(WalkTo(() => ogre.position, 4));
-		Assert.True(Until(() => FlyingRock() != null, 60));
-		ThrowRockBehaviour rock = FlyingRock();
+		Assert.True(Until(() => Flying<ThrowRockBehaviour>() != null, 60));
+		ThrowRockBehaviour rock = Flying<ThrowRockBehaviour>();
 		Assert.Null(rock.transform.parent);
 		Assert.Equal(ogre.gameObject, rock.getOgreParent());
 		Vector3 from = rock.transform.position;
@@ -219,8 +184,8 @@ public class EnemyTests {
 		CharacterMotor cm = Motor();
 		Host.Frames(60);
 		Assert.True(WalkTo(() => ogre.transform.position, 4));
-		Assert.True(Until(() => FlyingRock() != null && (FlyingRock().transform.position - PlayerT().position).magnitude < 2, 90));
-		ThrowRockBehaviour rock = FlyingRock();
+		Assert.True(Until(() => Flying<ThrowRockBehaviour>() != null && (Flying<ThrowRockBehaviour>().transform.position - Player().position).magnitude < 2, 90));
+		ThrowRockBehaviour rock = Flying<ThrowRockBehaviour>();
 		Host.Hold(KeyCode.LeftControl, 2);
 		Assert.True(Until(rock.isShootingToOgre, 10));
 		Assert.True(Until(() => ogre.animation.IsPlaying("Ogre2_Died"), 30));
@@ -228,10 +193,8 @@ public class EnemyTests {
 		Assert.False(ogre.rigidbody.isKinematic);
 		Host.Frames(15);
 		Assert.True(falling.position.y < fallingStart.y - 0.5f);
-		Assert.True(Until(() => !ogre.activeSelf, 90));
 
-		DieAndRespawn();
-		Assert.True(ogre.activeSelf);
+		GoneThenBack(ogre, 90);
 		Assert.Equal(start, ogre.transform.position);
 		Assert.True(ogre.rigidbody.isKinematic);
 		Assert.Equal(fallingStart, falling.position);
@@ -269,7 +232,7 @@ public class EnemyTests {
 		Assert.True((rock.position - new Vector3(-1, 0.5f, 1.5f)).magnitude < 0.6f);
 		Assert.True(Until(() => seb.getCurrSpeed() < seb.maxSpeedMove, 30));
 		Assert.True(Until(cm.isPlayerDead, 30));
-		Assert.True((skeleton.position - PlayerT().position).magnitude < 1);
+		Assert.True((skeleton.position - Player().position).magnitude < 1);
 
 		Assert.True(Until(() => !cm.isPlayerDead(), 200));
 		Assert.Equal(start, skeleton.position);
@@ -308,7 +271,7 @@ public class EnemyTests {
 		WalkTo(() => orc.transform.position, 0.3f, 120);
 		Assert.True(cm.isPlayerDead());
 		Assert.True(Until(() => !cm.isPlayerDead(), 200));
-		Assert.True((PlayerT().position - hack).magnitude < 0.6f);
+		Assert.True((Player().position - hack).magnitude < 0.6f);
 		Assert.Equal(orcAtHack, orc.transform.position);
 		Assert.False(orc.isChasing);
 		Assert.Empty(Engine.errors);
@@ -336,7 +299,7 @@ public class EnemyTests {
 
 	// Presses punch once the enemy is within reach (it comes closer, or the player walks up).
 	static void PunchWhenWithin(Transform enemy, float reach){
-		if(!Until(() => Flat(enemy.position, PlayerT().position) < reach, 150)) WalkTo(() => enemy.position, reach);
+		if(!Until(() => Flat(enemy.position, Player().position) < reach, 150)) WalkTo(() => enemy.position, reach);
 		Host.Hold(KeyCode.LeftControl, 2);
 	}
 
@@ -349,20 +312,17 @@ public class EnemyTests {
 		Assert.Equal(Scenes.level5Mage, mage.transform.position);
 		Assert.True(WalkTo(() => new Vector3(4.5f, 0, 0), 0.2f));
 		Assert.True(Until(() => mage.animation.IsPlaying("Mage_Run"), 5));
-		float d = Flat(mage.transform.position, PlayerT().position);
+		float d = Flat(mage.transform.position, Player().position);
 		Host.Frames(15);
-		Assert.InRange(d - Flat(mage.transform.position, PlayerT().position), 0.8f, 1.2f);
+		Assert.InRange(d - Flat(mage.transform.position, Player().position), 0.8f, 1.2f);
 
 		PunchWhenWithin(mage.transform, 1.15f);
 		Assert.True(Until(meb.getDead, 5));
 		Assert.False(mage.collider.enabled);
 		Assert.False(Motor().isPlayerDead());
 		Assert.True(mage.transform.Find("Bip001/Bip001 Pelvis").rigidbody.velocity.y > 1);
-		Assert.True(Until(() => !mage.activeSelf, 60));
 
-		DieAndRespawn();
-		Assert.True(mage.activeSelf);
-		Assert.False(meb.getDead());
+		GoneThenBack(mage, 60, meb.getDead);
 		Assert.True(mage.collider.enabled);
 		Assert.Equal(Scenes.level5Mage, mage.transform.position);
 		Assert.Empty(Engine.errors);
@@ -382,18 +342,15 @@ public class EnemyTests {
 		Assert.False(zzz.isPlaying);
 		Assert.True(WalkTo(() => Scenes.level5Flower, 1.5f));
 		Assert.True(Until(() => flower.animation.IsPlaying("BiteFront"), 5));
-		Vector3 toPlayer = PlayerT().position - flower.transform.position;
+		Vector3 toPlayer = Player().position - flower.transform.position;
 		Assert.True(Vector3.Angle(flower.transform.forward, new Vector3(toPlayer.x, 0, toPlayer.z)) < 5);
 
 		Host.Hold(KeyCode.LeftControl, 3);
 		Assert.True(feb.getDead());
 		Assert.True(flower.animation.IsPlaying("Dead"));
 		Assert.False(Motor().isPlayerDead());
-		Assert.True(Until(() => !flower.activeSelf, 100));
 
-		DieAndRespawn();
-		Assert.True(flower.activeSelf);
-		Assert.False(feb.getDead());
+		GoneThenBack(flower, 100, feb.getDead);
 		Assert.True(flower.animation.IsPlaying("Sleep"));
 		Assert.Empty(Engine.errors);
 	}
@@ -415,11 +372,8 @@ public class EnemyTests {
 		Assert.True(Until(se.getDead, 5));
 		Assert.False(shaman.transform.Find("Model").animation.enabled);
 		Assert.False(shaman.transform.Find("Model/Character1_Hips").rigidbody.isKinematic);
-		Assert.True(Until(() => !shaman.activeSelf, 120));
 
-		DieAndRespawn();
-		Assert.True(shaman.activeSelf);
-		Assert.False(se.getDead());
+		GoneThenBack(shaman, 120, se.getDead);
 		Assert.True(shaman.transform.Find("Model/Character1_Hips").rigidbody.isKinematic);
 		Assert.Equal(brickStart, brick.position);
 		Assert.Empty(Engine.errors);
@@ -433,9 +387,9 @@ public class EnemyTests {
 		Host.Frames(30);
 		Assert.True((bat.transform.position - Scenes.level5Bat).magnitude < 0.2f);
 		Assert.True(WalkTo(() => Scenes.level5Bat, 4.5f));
-		float d = (bat.transform.position - PlayerT().position).magnitude;
+		float d = (bat.transform.position - Player().position).magnitude;
 		Host.Frames(15);
-		Assert.True((bat.transform.position - PlayerT().position).magnitude < d - 0.7f);
+		Assert.True((bat.transform.position - Player().position).magnitude < d - 0.7f);
 
 		PunchWhenWithin(bat.transform, 1.0f);
 		Assert.True(Until(mc.getDead, 5));
@@ -443,20 +397,13 @@ public class EnemyTests {
 		float y = bat.transform.position.y;
 		Host.Frames(20);
 		Assert.True(bat.transform.position.y < y);
-		Assert.True(Until(() => !bat.activeSelf, 40));
 
-		DieAndRespawn();
-		Assert.True(bat.activeSelf);
-		Assert.False(mc.getDead());
+		GoneThenBack(bat, 40, mc.getDead);
 		Assert.Equal(Scenes.level5Bat, bat.transform.position);
 		Assert.Empty(Engine.errors);
 	}
 
 	// ---- Throwers (Level7Android) ----
-
-	static T Flying<T>() where T : Behaviour {
-		return Object.FindObjectsOfType(typeof(T)).Cast<T>().FirstOrDefault(b => b.enabled);
-	}
 
 	[Fact]
 	public void Pirate_throws_a_pooled_sword_on_its_timer_that_kills_and_a_punch_kills_the_pirate_till_the_respawn(){
@@ -486,10 +433,8 @@ public class EnemyTests {
 		Assert.False(pirate.collider.enabled);
 		Assert.False(pirate.animation.enabled);
 		Assert.True(pirate.transform.Find("Hips/Spine").rigidbody.velocity.y > 1);
-		Assert.True(Until(() => !pirate.activeSelf, 320));
-		DieAndRespawn();
-		Assert.True(pirate.activeSelf);
-		Assert.False(pb.getDead());
+
+		GoneThenBack(pirate, 320, pb.getDead);
 		Assert.True(pirate.animation.IsPlaying("Pirate_Idle"));
 		Assert.Empty(Engine.errors);
 	}

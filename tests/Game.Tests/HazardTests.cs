@@ -1,19 +1,9 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class HazardTests {
-	static CharacterMotor Motor(){ return GameObject.FindWithTag("Player").GetComponent<CharacterMotor>(); }
-	static Transform PlayerT(){ return GameObject.FindWithTag("Player").transform; }
-	static bool Until(System.Func<bool> done, int max){
-		for(int i = 0; i < max; i++){
-			if(done()) return true;
-			Engine.Frame();
-		}
-		return done();
-	}
-	static bool WalkTo(Vector3 target, float dist, int max = 300){ return EnemyTests.WalkTo(() => target, dist, max); }
-
 	// ---- Hazards (Level9Android) ----
 
 	[Fact]
@@ -41,21 +31,21 @@ public class HazardTests {
 	public void Moving_bridge_waits_for_the_player_then_carries_it_to_its_last_point_and_gives_control_back(){
 		Host.Start("Level9Android");
 		Transform bridge = GameObject.Find("MovingPlatform").transform;
-		CharacterController cc = PlayerT().GetComponent<CharacterController>();
+		CharacterController cc = Player().GetComponent<CharacterController>();
 		Host.Frames(30);
 		Assert.Equal(Scenes.level9Bridge, bridge.position);
 		Input.SetKey(KeyCode.RightArrow, true);
 		Assert.True(Until(() => !cc.enabled, 60));
 		Input.SetKey(KeyCode.RightArrow, false);
 		Assert.False(Motor().canControl);
-		Vector3 offset = PlayerT().position - bridge.position;
+		Vector3 offset = Player().position - bridge.position;
 		Host.Frames(30);
 		Assert.True(bridge.position.z > 1.5f);
-		Assert.True((PlayerT().position - bridge.position - offset).magnitude < 0.01f);
+		Assert.True((Player().position - bridge.position - offset).magnitude < 0.01f);
 		Assert.True(Until(() => cc.enabled, 150));
 		Assert.True(Motor().canControl);
 		Assert.True((bridge.position - Scenes.level9BridgeEnd).magnitude < 0.2f);
-		Assert.True(Mathf.Abs(bridge.position.z + offset.z - PlayerT().position.z) < 0.15f);
+		Assert.True(Mathf.Abs(bridge.position.z + offset.z - Player().position.z) < 0.15f);
 		Assert.Empty(Engine.errors);
 	}
 
@@ -135,7 +125,7 @@ public class HazardTests {
 		Assert.True(splash.particleSystem.isPlaying);
 		Assert.True(GameObject.Find("SplashSound").audio.isPlaying);
 		Assert.Equal(0.65f, splash.position.y, 3);
-		Assert.True(Mathf.Abs(PlayerT().position.x - splash.position.x) < 0.2f);
+		Assert.True(Mathf.Abs(Player().position.x - splash.position.x) < 0.2f);
 		Assert.Equal("Water", cm.getLastHit().tag);
 		Engine.Frame();
 		Assert.Equal(Scenes.level9Water.y, GameObject.Find("DeathSkull").transform.position.y);
@@ -180,9 +170,9 @@ public class HazardTests {
 	}
 
 	[Fact]
-	public void Countdown_box_starts_the_timer_that_blows_up_and_kills_at_zero(){
+	public void Countdown_box_starts_the_timer_and_shakes_the_camera_till_it_blows_up_and_kills_at_zero(){
 		Host.Start("Level11Android");
-		TimerKill timer = PlayerT().GetComponent<TimerKill>();
+		TimerKill timer = Player().GetComponent<TimerKill>();
 		RailCamera rc = Camera.main.GetComponent<RailCamera>();
 		GameObject boom = GameObject.Find("CountdownBoom");
 		CharacterMotor cm = Motor();
@@ -191,6 +181,9 @@ public class HazardTests {
 		Assert.True(WalkTo(Scenes.level11Countdown, 0.3f));
 		Assert.True(timer.running());
 		Assert.True(rc.shake);
+		Vector3 before = rc.transform.position;
+		Engine.Frame();
+		Assert.NotEqual(before, rc.transform.position);
 		Assert.True(GameObject.Find("LavaSound").audio.isPlaying);
 		Assert.Equal(Scenes.level11Seconds, timer.getMaxElapsed());
 		Assert.True(WalkTo(Vector3.zero, 0.3f));
@@ -199,14 +192,14 @@ public class HazardTests {
 		Assert.False(timer.running());
 		Assert.False(rc.shake);
 		Assert.True(boom.activeSelf);
-		Assert.True((boom.transform.position - PlayerT().position).magnitude < 0.2f);
+		Assert.True((boom.transform.position - Player().position).magnitude < 0.2f);
 		Assert.Empty(Engine.errors);
 	}
 
 	[Fact]
 	public void Explosion_box_stops_a_running_countdown_so_it_never_kills(){
 		Host.Start("Level11Android");
-		TimerKill timer = PlayerT().GetComponent<TimerKill>();
+		TimerKill timer = Player().GetComponent<TimerKill>();
 		GameObject boom = GameObject.Find("ExplosionBoom");
 		Engine.Frame();
 		Assert.False(boom.activeSelf);
@@ -341,8 +334,7 @@ public class HazardTests {
 
 		Assert.True(Until(() => agent == null, 100));
 		Assert.True(Until(() => !fx.activeSelf, 150));
-		Motor().killPlayer();
-		Assert.True(Until(() => !Motor().isPlayerDead(), 200));
+		DieAndRespawn();
 		Assert.Equal(holder.transform, fx.transform.parent);
 		Assert.Equal(new Vector3(0, 0.5f, 0), fx.transform.localPosition);
 		Assert.Empty(Engine.errors);

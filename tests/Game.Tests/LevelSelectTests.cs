@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class LevelSelectTests : IDisposable {
 	// The save file, the positions kept for LevelSelect and the analytics queue are left to no other test.
@@ -25,48 +26,14 @@ public class LevelSelectTests : IDisposable {
 	// LevelSelect without the shop's script, for the jobs that are not the shop: in the whole scene the shop's
 	// anti-tamper check removes the player at once (see the shop's tests).
 	static void StartHub(){
-		Start("LevelSelect", Scenes.LevelSelectHub);
-	}
-
-	// Loads a scene built by build (the example's builders for the others) and runs its first frame.
-	static void Start(string scene, Action build){
-		Engine.Reset();
-		Engine.levels = Scenes.levels;
-		Engine.sceneBuilder = s => { if(s == scene) build(); else Scenes.Build(s); };
-		Application.LoadLevel(scene);
+		Start("LevelSelect", build: Scenes.LevelSelectHub);
 		Engine.Frame();
-		Engine.Frame();
-	}
-
-	static Transform Player(){ return GameObject.FindWithTag("Player").transform; }
-
-	// Walks the player to a point with the stick's axes, turned as the camera turns them, until it gets there or done().
-	static void Walk(Vector3 to, Func<bool> done = null){
-		Transform p = Player();
-		for(int i = 0; i < 900 && p && (done == null || !done()); i++){
-			Vector3 d = to - p.position, fwd = Camera.main.transform.forward;
-			d.y = fwd.y = 0;
-			if(d.magnitude < 0.1f) break;
-			fwd.Normalize();
-			Vector2 axes = new Vector2(Vector3.Dot(d, Vector3.Cross(Vector3.up, fwd)), Vector3.Dot(d, fwd));
-			if(axes.magnitude > 1) axes = axes.normalized;
-			Input.SetAxis("Horizontal", axes.x);
-			Input.SetAxis("Vertical", axes.y);
-			Engine.Frame();
-		}
-		Input.SetAxis("Horizontal", float.NaN);
-		Input.SetAxis("Vertical", float.NaN);
 	}
 
 	static void WalkIntoPortal(int level){
-		Walk(new Vector3(Scenes.levelSelectPortalX(level), 0, 0));
-		Walk(new Vector3(Scenes.levelSelectPortalX(level), 0, Scenes.levelSelectPortalZ), LevelInfoBehaviour.isScreenShown);
+		WalkTo(new Vector3(Scenes.levelSelectPortalX(level), 0, 0), 0.1f);
+		WalkTo(new Vector3(Scenes.levelSelectPortalX(level), 0, Scenes.levelSelectPortalZ), 0.1f, done: LevelInfoBehaviour.isScreenShown);
 		Assert.True(LevelInfoBehaviour.isScreenShown());
-	}
-
-	static void FramesUntil(string scene){
-		for(int i = 0; i < 100 && Application.loadedLevelName != scene; i++) Engine.Frame();
-		Assert.Equal(scene, Application.loadedLevelName);
 	}
 
 	static string Text(string name){ return GameObject.Find(name).guiText.text; }
@@ -98,7 +65,7 @@ public class LevelSelectTests : IDisposable {
 		Vector3 at = Player().position, cam = Camera.main.transform.position;
 		Host.Tap("Play");
 		Assert.Equal("Loading", Application.loadedLevelName);
-		FramesUntil("Level1Android");
+		UntilScene("Level1Android");
 		Assert.Equal(2, PlayerPrefs.GetInt("gameMode"));
 		Assert.Equal(at, SavedGameData.getPlayerPositionInLevelSelect());
 		Assert.True(Vector3.Distance(cam, SavedGameData.getCameraPositionInLevelSelect()) < 0.001f);
@@ -117,7 +84,7 @@ public class LevelSelectTests : IDisposable {
 		Assert.True(GameObject.Find("WrongClick").audio.isPlaying);
 		Assert.Equal(0.26f, GameObject.Find("LevelInfo1/BorderSelect").transform.position.x, 3);
 		Host.Tap("Play");
-		FramesUntil("Level1Android");
+		UntilScene("Level1Android");
 		Assert.Equal(1, PlayerPrefs.GetInt("gameMode"));
 	}
 
@@ -176,14 +143,16 @@ public class LevelSelectTests : IDisposable {
 		Save(0, 0);
 		StartHub();
 		WalkIntoPortal(2);
+		// The camera glides on till it is over the player, who stands in the portal.
+		Host.Frames(30);
 		Vector3 at = Player().position, cam = Camera.main.transform.position;
 		Host.Tap("Play");
-		FramesUntil("Level1Android");
+		UntilScene("Level1Android");
 		Engine.Frame();
-		Walk(new Vector3(2, 0, 1.5f));
-		Walk(new Vector3(Scenes.level1Crystal - 2, 0, 1.5f));
-		Walk(new Vector3(Scenes.level1Crystal, 0, 0), () => Application.loadedLevelName != "Level1Android");
-		FramesUntil("LevelSelect");
+		WalkTo(new Vector3(2, 0, 1.5f), 0.1f);
+		WalkTo(new Vector3(Scenes.level1Crystal - 2, 0, 1.5f), 0.1f, 900);
+		WalkTo(new Vector3(Scenes.level1Crystal, 0, 0), 0.1f, done: () => Application.loadedLevelName != "Level1Android");
+		UntilScene("LevelSelect");
 		Engine.Frame();
 		Assert.Equal(at, Player().position);
 		Assert.True(Vector3.Distance(cam, Camera.main.transform.position) < 0.05f);
@@ -258,58 +227,31 @@ public class LevelSelectTests : IDisposable {
 
 	// --- Cameras ---
 
-	// A level on a camera rail, with a countdown box that shakes the camera, the explosion trigger that stops it and a
-	// teleport.
+	// A level on a camera rail, with a teleport to a target on the given layer.
 	static void StartCameraLevel(int teleportLayer){
-		Start("CameraLevel", () => CameraLevel(teleportLayer));
+		Start("CameraLevel", build: () => {
+			Scenes.Level("CameraLevel");
+			Scenes.CameraRail(new Vector3(-10, 2.5f, -6), new Vector3(25, 2.5f, -6), new Vector3(50, 3, -6));
+			TeleportTo teleport = Scenes.TriggerBox("Teleport", new Vector3(0, 1, -3), Vector3.one).gameObject.AddComponent<TeleportTo>();
+			teleport.teleportPosition = Scenes.Obj("TeleportTarget").transform;
+			teleport.teleportPosition.position = new Vector3(20, 0, 2);
+			teleport.teleportPosition.gameObject.layer = teleportLayer;
+			teleport.teleportTrigger = teleport.GetComponent<TriggerBoxController>();
+		});
+		Engine.Frame();
 	}
 
-	static void CameraLevel(int teleportLayer){
-		TimerKill timer = Scenes.Level("CameraLevel").AddComponent<TimerKill>();
-		Scenes.CameraRail(new Vector3(-10, 2.5f, -6), new Vector3(25, 2.5f, -6), new Vector3(50, 3, -6));
-		timer.triggerBoom = Scenes.Obj("Boom");
-		Scenes.Obj("LavaSound").AddComponent<AudioSource>();
-		timer.triggerBoxes = new[]{ Box("Countdown", new Vector3(-2, 1, 0)) };
-		TimerStartBehaviour start = timer.triggerBoxes[0].gameObject.AddComponent<TimerStartBehaviour>();
-		start.shakeCam = true;
-		TriggerExplosionBoom boom = Box("Explosion", new Vector3(-5, 1, 0)).gameObject.AddComponent<TriggerExplosionBoom>();
-		boom.triggerBoom = Scenes.Obj("ExplosionBoom");
-		TeleportTo teleport = Box("Teleport", new Vector3(0, 1, -3)).gameObject.AddComponent<TeleportTo>();
-		teleport.teleportPosition = Scenes.Obj("TeleportTarget").transform;
-		teleport.teleportPosition.position = new Vector3(20, 0, 2);
-		teleport.teleportPosition.gameObject.layer = teleportLayer;
-		teleport.teleportTrigger = GameObject.Find("Teleport").GetComponent<TriggerBoxController>();
-	}
-
-	static TriggerBoxController Box(string name, Vector3 at){
-		GameObject box = Scenes.Obj(name);
-		box.transform.position = at;
-		box.AddComponent<BoxCollider>().isTrigger = true;
-		TriggerBoxController t = box.AddComponent<TriggerBoxController>();
-		t.checkTag = "Player";
-		return t;
-	}
-
+	// The shake is checked where the countdown and explosion boxes start and stop it (HazardTests).
 	[Fact]
-	public void Rail_camera_follows_the_player_a_countdown_shakes_it_till_the_explosion_and_a_teleport_snaps_it(){
+	public void Rail_camera_follows_the_player_along_its_nodes_and_a_teleport_snaps_it(){
 		StartCameraLevel(20);
 		Transform cam = Camera.main.transform;
-		RailCamera rail = cam.GetComponent<RailCamera>();
-		Walk(new Vector3(-1, 0, 0));
+		WalkTo(new Vector3(-1, 0, 0), 0.1f);
 		Host.Frames(60);
 		Assert.Equal(Player().position.x, cam.position.x, 2);
 		Assert.Equal(new Vector2(2.5f, -6), new Vector2(cam.position.y, cam.position.z));
 
-		Walk(new Vector3(-2, 0, 0), () => rail.shake);
-		Vector3 before = cam.position;
-		Engine.Frame();
-		Assert.True(Player().GetComponent<TimerKill>().running());
-		Assert.NotEqual(before, cam.position);
-		Walk(new Vector3(-5, 0, 0), () => !rail.shake);
-		Assert.False(Player().GetComponent<TimerKill>().running());
-		Assert.True(GameObject.Find("ExplosionBoom").activeSelf);
-
-		Walk(new Vector3(0, 0, -3), () => Player().position.x > 10);
+		WalkTo(new Vector3(0, 0, -3), 0.1f, done: () => Player().position.x > 10);
 		Assert.Equal(20, Player().position.x, 3);
 		Assert.True(Vector3.Distance(new Vector3(20, 2.5f, -6), cam.position) < 0.001f);
 		Assert.Empty(Engine.errors);
@@ -319,7 +261,7 @@ public class LevelSelectTests : IDisposable {
 	public void Teleport_to_a_target_off_layer_20_moves_the_player_but_leaves_the_camera_gliding(){
 		StartCameraLevel(0);
 		Transform cam = Camera.main.transform;
-		Walk(new Vector3(0, 0, -3), () => Player().position.x > 10);
+		WalkTo(new Vector3(0, 0, -3), 0.1f, done: () => Player().position.x > 10);
 		Assert.Equal(20, Player().position.x, 3);
 		Assert.True(cam.position.x < 5);
 	}
@@ -349,7 +291,8 @@ public class LevelSelectTests : IDisposable {
 
 	// DynamicLoadCamera (its own camera draws all but layer 26) with three sections 3 units apart along z.
 	static Transform StartDynamicLoad(){
-		Start("DynamicLevel", DynamicLevel);
+		Start("DynamicLevel", build: DynamicLevel);
+		Engine.Frame();
 		return GameObject.Find("DBGCOLLIDER").transform;
 	}
 

@@ -26,19 +26,13 @@ public class LevelTests {
 
 	// As the game's setLoadingScene calls do: _LOADING filled and kept, Loading loaded, run till it hands over.
 	static void ThroughLoading(string levelName, int levelNum, int gameMode){
-		GameObject kept = GameObject.Find("_LOADING");
-		LoadingData data = kept.GetComponent<LoadingData>();
-		data.levelName = levelName;
-		data.levelNum = levelNum;
-		data.gameMode = gameMode;
-		Object.DontDestroyOnLoad(kept);
-		Application.LoadLevel("Loading");
+		Play.ToLoading(levelName, levelNum, gameMode);
 		RunLoading();
 	}
 
 	static void RunLoading(){
 		Engine.Frame();
-		for(int i = 0; i < 100 && Application.loadedLevelName == "Loading"; i++) Engine.Frame();
+		Play.Until(() => Application.loadedLevelName != "Loading");
 		Engine.Frame();
 		if(GameObject.FindWithTag("Player")) Found();
 	}
@@ -230,7 +224,7 @@ public class LevelTests {
 	}
 
 	[Fact]
-	public void A_grounded_punch_opens_a_chest_whose_notes_are_collected_and_the_treasure_recorded(){
+	public void A_grounded_punch_opens_a_chest_whose_notes_are_collected_and_the_treasure_recorded_so_it_is_gone_next_time(){
 		Start();
 		WalkAndPunch(Scenes.level1Treasure);
 		Assert.False(CM.canControl);
@@ -241,12 +235,14 @@ public class LevelTests {
 		Assert.True(SavedGameData.hasFoundTreasure(0, "Level1Android"));
 		Host.Frames(40);
 		Assert.Null(GameObject.Find("Treasure"));
+		ThroughLoading("Level1Android", 6, 1);
+		Assert.Null(GameObject.FindWithTag("Treasure"));
 		Assert.Empty(Engine.errors);
 	}
 
 	[Fact]
 	public void Touching_the_end_crystal_saves_the_completion_and_notes_and_returns_to_LevelSelect(){
-		Start("TutorialScene");
+		Start();
 		PlayerPrefs.SetInt("playMode", 1);
 		ThroughLoading("Level1Android", 6, 1);
 		Host.Hold(KeyCode.RightArrow, 25);
@@ -264,7 +260,7 @@ public class LevelTests {
 
 	[Fact]
 	public void Vinyl_mode_counts_down_runs_the_clock_a_time_plate_holds_it_and_the_level_end_saves_the_time_and_asks(){
-		Start("TutorialScene");
+		Start();
 		ThroughLoading("Level1Android", 6, 2);
 		GUIText countDown = GameObject.Find("VinylMode/CountDown").guiText, clock = GameObject.Find("VinylMode/Timer").guiText;
 		Host.Frames(20);
@@ -297,7 +293,7 @@ public class LevelTests {
 
 	[Fact]
 	public void Holding_jump_and_attack_aims_the_dynamite_the_throw_places_it_and_its_blast_breaks_the_crates_around(){
-		Start("TutorialScene");
+		Start();
 		SavedGameData.setBoughtItem(0, true);
 		SavedGameData.setBoughtItem(2, true);
 		ThroughLoading("Level1Android", 6, 1);
@@ -353,13 +349,17 @@ public class LevelTests {
 		Assert.Empty(Engine.errors);
 	}
 
+	// New game's way (SlightMove loads TutorialScene by name): Tutorial hands over at once to build index 5, the
+	// question; YES (the left half) loads the next index, Level1Android, whose help areas left of the start pause
+	// the game and type their line till the dialog input; NO (the right half) the one after, LevelSelect.
 	[Fact]
-	public void Tutorial_YES_leads_to_the_tutorial_level_whose_help_areas_pause_and_type_a_line_till_the_dialog_input(){
+	public void Tutorial_hands_over_to_the_question_whose_YES_leads_to_help_areas_that_pause_and_type_a_line_till_the_dialog_input(){
 		Start("TutorialScene");
+		Play.UntilScene("TutorialQuestion");
 		Host.Tap(new Vector2(100, 240));
 		RunLoading();
-		Assert.Equal("TutorialLevel", Application.loadedLevelName);
-		Host.Hold(KeyCode.RightArrow, 15);
+		Assert.Equal("Level1Android", Application.loadedLevelName);
+		Host.Hold(KeyCode.LeftArrow, 15);
 		Assert.Equal(0f, Time.timeScale);
 		Host.Frames(45);
 		string typed = GUI.items.Single(i => i.kind == "Label").text;
@@ -369,13 +369,14 @@ public class LevelTests {
 		Host.Frames(2);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.DoesNotContain(GUI.items, i => i.kind == "Label");
-		Host.Hold(KeyCode.RightArrow, 10);
-		Assert.True(player.transform.position.x > x + 1);
+		Host.Hold(KeyCode.LeftArrow, 10);
+		Assert.True(player.transform.position.x < x - 1);
 
 		Start("TutorialScene");
+		Play.UntilScene("TutorialQuestion");
 		Host.Tap(new Vector2(700, 240));
 		RunLoading();
-		Assert.Equal("Level1Android", Application.loadedLevelName);
+		Assert.Equal("LevelSelect", Application.loadedLevelName);
 		Assert.Empty(Engine.errors);
 	}
 
@@ -438,7 +439,7 @@ public class LevelTests {
 
 	[Fact]
 	public void Hard_mode_has_two_lives_and_vinyl_mode_removes_the_collectables_and_YES_retries_in_vinyl_mode(){
-		Start("TutorialScene");
+		Start();
 		PlayerPrefs.SetInt("playMode", 1);
 		SavedGameData.setBoughtItem(2, true);
 		ThroughLoading("Level1Android", 6, 1);
@@ -498,30 +499,6 @@ public class LevelTests {
 		Host.Frames(70);
 		Assert.False(CM.inputSpecial);
 		Assert.True(CM.getShowBasicControls());
-		Assert.Empty(Engine.errors);
-	}
-
-	[Fact]
-	public void A_found_treasure_is_gone_next_time_and_a_level_outside_the_level_list_records_nothing_at_its_end(){
-		Start();
-		WalkAndPunch(Scenes.level1Treasure);
-		Host.Frames(90);
-		Before(Scenes.level1Crystal);
-		Host.Hold(KeyCode.RightArrow, 5);
-		RunLoading();
-		ThroughLoading("Level1Android", 6, 1);
-		Assert.Null(GameObject.FindWithTag("Treasure"));
-		int notes = SavedGameData.getTotalCollectedNotes();
-
-		ThroughLoading("TutorialLevel", 5, 1);
-		player.transform.position = new Vector3(19, 0, 0);
-		Host.Hold(KeyCode.RightArrow, 8);
-		Assert.True(CM.isLevelFinished());
-		RunLoading();
-		Assert.Equal("LevelSelect", Application.loadedLevelName);
-		SavedGameData.loadSavedGame();
-		Assert.Equal(notes, SavedGameData.getTotalCollectedNotes());
-		Assert.Equal(1, SavedGameData.getAllFoundTrebles());
 		Assert.Empty(Engine.errors);
 	}
 }

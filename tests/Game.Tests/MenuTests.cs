@@ -4,19 +4,6 @@ using UnityEngine;
 using Xunit;
 
 public class MenuTests {
-	// Leaves the scene for Loading as every setLoadingScene of the game does: _LOADING filled and kept.
-	static GameObject GoLoading(string levelName, int levelNum, int gameMode){
-		GameObject kept = GameObject.Find("_LOADING");
-		LoadingData data = kept.GetComponent<LoadingData>();
-		data.levelName = levelName;
-		data.levelNum = levelNum;
-		data.gameMode = gameMode;
-		Object.DontDestroyOnLoad(kept);
-		Application.LoadLevel("Loading");
-		Engine.Frame();
-		return kept;
-	}
-
 	// Runs frames while the Loading scene is up; its AsyncOperation's activation stays held back till then.
 	static void RunLoading(){
 		LoadingScene loading = (LoadingScene)Object.FindObjectsOfType(typeof(LoadingScene))[0];
@@ -52,7 +39,8 @@ public class MenuTests {
 	[Fact]
 	public void Loading_shows_a_hint_stores_gameMode_and_activates_the_named_level_when_loaded(){
 		Host.Start("ErrorScreen");
-		GameObject kept = GoLoading("CreditsAndroid", -1, 2);
+		GameObject kept = Play.ToLoading("CreditsAndroid", -1, 2);
+		Engine.Frame();
 		Assert.Equal("Loading", Application.loadedLevelName);
 		GUIText continueText = GameObject.Find("continueText").guiText;
 		Engine.Frame();
@@ -74,7 +62,8 @@ public class MenuTests {
 		GameObject tex = Scenes.Texture("TestTex", 0.5f, 0.5f, 1, 1).gameObject;
 		tex.guiTexture.enabled = false;
 		Object.DontDestroyOnLoad(tex);
-		GoLoading("", 8, 1);
+		Play.ToLoading("", 8, 1);
+		Engine.Frame();
 		Camera texCamera = GameObject.Find("TexCamera").camera;
 		Host.Frames(15);
 		Assert.True(tex.guiTexture.enabled);

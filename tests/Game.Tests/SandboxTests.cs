@@ -8,6 +8,7 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class SandboxTests {
 	// The editor's tools: touch points (origin bottom-left) inside their GUI rects on the 800x480 screen.
@@ -21,10 +22,7 @@ public class SandboxTests {
 	static string SavePath { get { return Application.persistentDataPath + "/savedLevel.dat"; } }
 
 	static void RunUntil(string scene){
-		for(int i = 0; Application.loadedLevelName != scene; i++){
-			Assert.True(i < 100, "never reached " + scene);
-			Engine.Frame();
-		}
+		UntilScene(scene);
 		Host.Frames(2);
 	}
 
@@ -38,12 +36,8 @@ public class SandboxTests {
 
 	// Level1Android started with the flag OwnLevelLoader reads, as the editor's Play leaves it.
 	static void StartOwnLevel(){
-		Engine.sceneBuilder = Scenes.Build;
-		Engine.levels = Scenes.levels;
-		Engine.Reset();
-		PlayerPrefs.SetInt("useOwnLevel", 1);
-		Application.LoadLevel("Level1Android");
-		Host.Frames(2);
+		Start("Level1Android", () => PlayerPrefs.SetInt("useOwnLevel", 1));
+		Engine.Frame();
 	}
 
 	static void Tap(Vector3 world){
@@ -102,48 +96,47 @@ public class SandboxTests {
 		return found[0];
 	}
 
+	// The file's codes are not the menu's numbers: Crates 1, DeadCrate 2, CPCrate 3, MetalCrate 4, MagicCrate 5, the
+	// player's start 6, flower 7.
 	[Fact]
-	public void The_Sandbox_button_opens_the_editor_a_tool_and_the_ground_place_on_the_grid_and_Save_writes_each_record_and_the_end(){
+	public void The_Sandbox_button_opens_the_editor_its_tools_place_on_the_grid_Save_codes_each_kind_and_Play_brings_each_back(){
 		OpenEditor();
 		Assert.Empty(GameObject.FindGameObjectsWithTag("Crates"));
 		Assert.Equal("EditorCamera", Camera.main.name);
 		Host.Tap(boxMenu);
-		Place(noteCrateTool, new Vector3(0.6f, 0, 0.4f));
+		Vector2[] tools = {noteCrateTool, deadCrateTool, magicCrateTool, metalCrateTool, CPCrateTool};
+		string[] tags = {"Crates", "DeadCrate", "MagicCrate", "MetalCrate", "CPCrate"};
+		int[] codes = {1, 2, 5, 4, 3};
+		for(int i = 0; i < tools.Length; i++) Place(tools[i], new Vector3(i * 0.5f - 0.9f, 0, 0.6f));
 		Host.Tap(enemyMenu);
+		Place(flowerTool, new Vector3(0.6f, 0, -0.4f));
 		Place(playerTool, new Vector3(-0.4f, 0, 0.1f));
-		GameObject crate = Only("Crates"), start = Only("Player");
-		Assert.Equal(new Vector3(0.625f, 0, 0.375f), Cell(crate.transform.position));
-		Assert.Equal(new Vector3(-0.375f, 0, 0.125f), Cell(start.transform.position));
+		for(int i = 0; i < tools.Length; i++) Assert.Equal(new Vector3(i * 0.5f - 0.875f, 0, 0.625f), Cell(Only(tags[i]).transform.position));
+		Assert.Equal(new Vector3(-0.375f, 0, 0.125f), Cell(Only("Player").transform.position));
 
 		Host.Tap(menu);
 		Host.Tap(saveButton);
 		List<SandboxEditor.generalObject> records = Records();
-		Assert.Equal(3, records.Count);
-		Assert.Equal(-2, records[2].type);
-		Assert.Equal(new[]{1, 6}, records.Take(2).Select(r => r.type).OrderBy(t => t));
-		SandboxEditor.Vector3Own saved = records.First(r => r.type == 1).position;
-		Assert.Equal(crate.transform.position, new Vector3(saved.x, saved.y, saved.z));
-		Assert.Empty(Engine.errors);
-	}
+		Assert.Equal(8, records.Count);
+		Assert.Equal(new[]{1, 2, 3, 4, 5, 6, 7}, records.Take(7).Select(r => r.type).OrderBy(t => t));
+		Assert.Equal(-2, records[7].type);
+		for(int i = 0; i < tools.Length; i++){
+			SandboxEditor.Vector3Own p = records.First(r => r.type == codes[i]).position;
+			Assert.Equal(Only(tags[i]).transform.position, new Vector3(p.x, p.y, p.z));
+		}
 
-	[Fact]
-	public void Play_loads_the_level_with_the_saved_crates_in_place_of_its_own_and_the_player_at_the_saved_start(){
-		OpenEditor();
-		Host.Tap(boxMenu);
-		Place(noteCrateTool, new Vector3(1.1f, 0, 0.6f));
-		Host.Tap(enemyMenu);
-		Place(playerTool, new Vector3(-0.6f, 0, 0.4f));
-		Host.Tap(menu);
 		Host.Tap(playButton);
 		Assert.Equal("Loading", Application.loadedLevelName);
 		RunUntil("Level1Android");
-
 		Assert.Null(GameObject.Find("SandboxCreator"));
-		Assert.Equal(new Vector3(1.125f, 0, 0.625f), Cell(Only("Crates").transform.position));
-		foreach(string tag in new[]{"DeadCrate", "CPCrate", "MetalCrate", "MagicCrate"}) Assert.Empty(GameObject.FindGameObjectsWithTag(tag));
+		for(int i = 0; i < tools.Length; i++) Assert.Equal(new Vector3(i * 0.5f - 0.875f, 0, 0.625f), Cell(Only(tags[i]).transform.position));
+		Assert.Equal("AllDeadCrates", Only("DeadCrate").transform.parent.name);
+		FlowerEnemyBehaviour flower = (FlowerEnemyBehaviour)Object.FindObjectsOfType(typeof(FlowerEnemyBehaviour)).Single();
+		Assert.True(flower.enabled);
+		Assert.Equal(new Vector3(0.625f, 0, -0.375f), Cell(flower.transform.position));
 		GameObject player = Only("Player");
 		Assert.NotNull(player.GetComponent<CharacterMotor>());
-		Assert.Equal(new Vector3(-0.625f, 0, 0.375f), Cell(player.transform.position));
+		Assert.Equal(new Vector3(-0.375f, 0, 0.125f), Cell(player.transform.position));
 		Assert.Equal("Main Camera", Camera.main.name);
 		Assert.Empty(Engine.errors);
 	}
@@ -186,37 +179,6 @@ public class SandboxTests {
 		Gesture(new Vector2(300, 240), new Vector2(500, 240), new Vector2(301.5f, 222.6f), new Vector2(498.5f, 257.4f));
 		Assert.True(Vector3.Angle(forward, cam.forward) > 5);
 		Assert.Equal(before.y, cam.position.y, 3);
-		Assert.Empty(Engine.errors);
-	}
-
-	// The file's codes are not the menu's numbers: Crates 1, DeadCrate 2, CPCrate 3, MetalCrate 4, MagicCrate 5, flower 7.
-	[Fact]
-	public void Save_codes_each_kind_by_its_tag_and_Play_brings_each_back_as_that_kind_at_its_place(){
-		OpenEditor();
-		Host.Tap(boxMenu);
-		Vector2[] tools = {noteCrateTool, deadCrateTool, magicCrateTool, metalCrateTool, CPCrateTool};
-		string[] tags = {"Crates", "DeadCrate", "MagicCrate", "MetalCrate", "CPCrate"};
-		int[] codes = {1, 2, 5, 4, 3};
-		for(int i = 0; i < tools.Length; i++) Place(tools[i], new Vector3(i * 0.5f - 0.875f, 0, 0.625f));
-		Host.Tap(enemyMenu);
-		Place(flowerTool, new Vector3(0.6f, 0, -0.4f));
-		Host.Tap(menu);
-		Host.Tap(saveButton);
-		List<SandboxEditor.generalObject> records = Records();
-		Assert.Equal(new[]{1, 2, 3, 4, 5, 7}, records.Take(6).Select(r => r.type).OrderBy(t => t));
-		Assert.Equal(-2, records[6].type);
-		for(int i = 0; i < tools.Length; i++){
-			SandboxEditor.Vector3Own p = records.First(r => r.type == codes[i]).position;
-			Assert.Equal(Only(tags[i]).transform.position, new Vector3(p.x, p.y, p.z));
-		}
-
-		Host.Tap(playButton);
-		RunUntil("Level1Android");
-		for(int i = 0; i < tools.Length; i++) Assert.Equal(new Vector3(i * 0.5f - 0.875f, 0, 0.625f), Cell(Only(tags[i]).transform.position));
-		Assert.Equal("AllDeadCrates", Only("DeadCrate").transform.parent.name);
-		FlowerEnemyBehaviour flower = (FlowerEnemyBehaviour)Object.FindObjectsOfType(typeof(FlowerEnemyBehaviour)).Single();
-		Assert.True(flower.enabled);
-		Assert.Equal(new Vector3(0.625f, 0, -0.375f), Cell(flower.transform.position));
 		Assert.Empty(Engine.errors);
 	}
 
