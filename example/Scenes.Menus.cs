@@ -44,7 +44,7 @@ public static partial class Scenes {
 
 	// SlightMove's menu: the buttons rest at these places and scales (it resets the scales on every
 	// release); button1 starts a new game, 2 continues, 3 quits, 4 opens the options, 5 the credits,
-	// 6 the paid version. Each button's label is the one that moves with it.
+	// 6 the paid version, 7 the sandbox editor. Each button's label is the one that moves with it.
 	static void MainMenuAndroid(){
 		Obj("_LOADING").AddComponent<LoadingData>();
 		GoogleAnalyticsV3 tracker = Obj("GAv3").AddComponent<GoogleAnalyticsV3>();

@@ -55,6 +55,8 @@ public class CharacterMotor : MonoBehaviour {
 	void Start () {
 		GameObject jc = GameObject.Find("JumpCollider");
 		if(jc) JC = jc.GetComponent<JumpController>();
+		// A level started from New game finds no save file: a fresh one is made, so its results are recorded.
+		if(!SavedGameData.hasSaveFile()) SavedGameData.loadSavedGame();
 	}
 
 	void Update () {
@@ -233,6 +235,8 @@ public class CharacterMotor : MonoBehaviour {
 		isDead = false;
 		completelyDied = false;
 		velocity = Vector3.zero;
+		// Put back above the checkpoint: free to fall to the ground before the edge guard holds.
+		grounded = false;
 		crateJump = false;
 		deadCrateTouch = false;
 		alertTime = 0;

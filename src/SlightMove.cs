@@ -13,6 +13,7 @@ public class SlightMove : MonoBehaviour {
 	private GUITexture				button5;
 	private GUITexture              button6;
 	private GUITexture              button7;
+	private GUIText               	button7Text;
 	private GUIText              	button1Text;
 	private GUIText               	button2Text;
 	private GUIText               	button3Text;
@@ -79,6 +80,7 @@ public class SlightMove : MonoBehaviour {
 		button5 = GameObject.Find("Button5").guiTexture;
 		button6 = GameObject.Find("Button6").guiTexture;
 		button7 = GameObject.Find("Button7").guiTexture;
+		button7Text = GameObject.Find("Button7Text").guiText;
 		button1Text = GameObject.Find("Button1Text").guiText;
 		button2Text = GameObject.Find("Button2Text").guiText;
 		button3Text = GameObject.Find("Button3Text").guiText;
@@ -179,12 +181,14 @@ public class SlightMove : MonoBehaviour {
 		button4.enabled = false;
 		button5.enabled = false;
 		button6.enabled = false;
+		button7.enabled = false;
 		button1Text.enabled = false;
 		button2Text.enabled = false;
 		button3Text.enabled = false;
 		button4Text.enabled = false;
 		button5Text.enabled = false;
 		button6Text.enabled = false;
+		button7Text.enabled = false;
 		logo.transform.position = new Vector3(logo.transform.position.x, 0.5f, logo.transform.position.z);
 		
 		Application.targetFrameRate = 30;
@@ -208,18 +212,20 @@ public class SlightMove : MonoBehaviour {
 		
 		analyticsObject.GetComponent<AnalyticsWrapper>().GA_OpenOptions();
 		audio.Play();
-		// Buttons 1 to 5 are hidden behind the options window, but button6 stays enabled and can
+		// Buttons 1 to 5 and 7 are hidden behind the options window, but button6 stays enabled and can
 		// still be tapped.
 		button1.enabled = false;
 		button2.enabled = false;
 		button3.enabled = false;
 		button4.enabled = false;
 		button5.enabled = false;
+		button7.enabled = false;
 		button1Text.enabled = false;
 		button2Text.enabled = false;
 		button3Text.enabled = false;
 		button4Text.enabled = false;
 		button5Text.enabled = false;
+		button7Text.enabled = false;
 		window.enabled = true;
 
 		mmOptionMenu.SetActive(true);
@@ -269,11 +275,13 @@ public class SlightMove : MonoBehaviour {
 		button3.enabled = true;
 		button4.enabled = true;
 		button5.enabled = true;
+		button7.enabled = true;
 		if(hasSaveFile) button1Text.enabled = true;
 		button2Text.enabled = true;
 		button3Text.enabled = true;
 		button4Text.enabled = true;
 		button5Text.enabled = true;
+		button7Text.enabled = true;
 		window.enabled = false;
 		optionsEnabled = false;
 		analyticsObject.GetComponent<AnalyticsWrapper>().GA_returnMainMenu();
@@ -308,12 +316,14 @@ public class SlightMove : MonoBehaviour {
 			button4.enabled = true;
 			button5.enabled = true;
 			button6.enabled = true;
+			button7.enabled = true;
 			if(hasSaveFile) button1Text.enabled = true;
 			button2Text.enabled = true;
 			button3Text.enabled = true;
 			button4Text.enabled = true;
 			button5Text.enabled = true;
 			button6Text.enabled = true;
+			button7Text.enabled = true;
 			// From here each button is paired with the label that moves with it: button1 with
 			// button2Text, button2 with button1Text, button3 with button5Text and button5 with
 			// button3Text. Every move below keeps these pairs together, so a change to one pair

@@ -477,11 +477,8 @@ namespace UnityEngine
 		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
 		public static void DeleteAll() { Values.Clear(); Save(); }
 
-		internal static void ResetInternal()
-		{
-			values = null;
-			if (File.Exists(FilePath)) File.Delete(FilePath);
-		}
+		// The file lasts across starts, as on a phone: only what is in memory is dropped and read again.
+		internal static void ResetInternal() { values = null; }
 	}
 
 	public static class Debug

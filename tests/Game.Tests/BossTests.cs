@@ -5,7 +5,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 using static Play;
 
-public class BossTests : IDisposable {
+public class BossTests : FreshPrefs, IDisposable {
 	// The intros set a static flag that outlives the scene; a test that stops mid-intro must not leave it set.
 	public void Dispose(){ LevelController.isInCutscene = false; }
 

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-public class EnemyTests {
+public class EnemyTests : FreshPrefs {
 	// A dead enemy is put away (its object switched off) within frames; the player's respawn brings it back, alive.
 	static void GoneThenBack(GameObject enemy, int frames, System.Func<bool> dead = null){
 		Assert.True(Until(() => !enemy.activeSelf, frames));
@@ -242,6 +242,11 @@ public class EnemyTests {
 		Assert.True(crate.activeSelf);
 		Assert.Equal(rockStart, rock.position);
 		Assert.NotNull(camNode.attachedToNodes[0]);
+		// Put back above the checkpoint, the player falls to the ground and walks into the trigger again.
+		Input.SetKey(KeyCode.RightArrow, true);
+		Assert.True(Until(() => seb.isChasing, 40));
+		Input.SetKey(KeyCode.RightArrow, false);
+		Assert.Equal(0, Player().position.y, 2);
 		Assert.Empty(Engine.errors);
 	}
 

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-public class HazardTests {
+public class HazardTests : FreshPrefs {
 	// ---- Hazards (Level9Android) ----
 
 	[Fact]

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-public class LevelSelectTests : IDisposable {
+public class LevelSelectTests : FreshPrefs, IDisposable {
 	// The save file, the positions kept for LevelSelect and the analytics queue are left to no other test.
 	public void Dispose(){
 		SavedGameData.deleteSaveGame();

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // The level jobs, played on the example's Level1Android (crates along x at z = 0, see Scenes.Level.cs).
-public class LevelTests {
+public class LevelTests : FreshPrefs {
 	static GameObject player;
 	static CharacterMotor CM;
 	static CollectingStuff CF;
@@ -240,12 +240,23 @@ public class LevelTests {
 		Assert.Empty(Engine.errors);
 	}
 
+	// As a new user plays it: New game, YES to the tutorial, the chest and the crystal; no save was loaded before.
 	[Fact]
-	public void Touching_the_end_crystal_saves_the_completion_and_notes_and_returns_to_LevelSelect(){
-		Start();
+	public void A_level_played_after_New_game_records_its_chest_completion_and_notes_and_returns_to_LevelSelect(){
+		// A fresh start on a fresh data folder: no save file, nothing loaded.
+		SavedGameData.deleteSaveGame();
+		typeof(SavedGameData).GetField("isInit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		Host.Start("MainMenuAndroid");
 		PlayerPrefs.SetInt("playMode", 1);
-		ThroughLoading("Level1Android", 6, 1);
-		Host.Hold(KeyCode.RightArrow, 25);
+		Host.Frames(70);
+		Host.Tap("Button1");
+		RunLoading();
+		Play.UntilScene("TutorialQuestion");
+		Host.Tap("YES");
+		RunLoading();
+		Assert.Equal("Level1Android", Application.loadedLevelName);
+		WalkAndPunch(Scenes.level1Treasure);
+		Host.Frames(130);
 		Before(Scenes.level1Crystal);
 		Host.Hold(KeyCode.RightArrow, 5);
 		Assert.True(CM.isLevelFinished());
@@ -254,7 +265,8 @@ public class LevelTests {
 		SavedGameData.loadSavedGame();
 		Assert.True(SavedGameData.hasCompletedLevel(2));
 		Assert.Equal(1, SavedGameData.getDifficultyLevelCompleted(2));
-		Assert.Equal(3, SavedGameData.getTotalCollectedNotes());
+		Assert.Equal(6, SavedGameData.getTotalCollectedNotes());
+		Assert.True(SavedGameData.hasFoundTreasure(0, "Level1Android"));
 		Assert.Empty(Engine.errors);
 	}
 

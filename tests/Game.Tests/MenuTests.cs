@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class MenuTests {
+public class MenuTests : FreshPrefs {
 	// Runs frames while the Loading scene is up; its AsyncOperation's activation stays held back till then.
 	static void RunLoading(){
 		LoadingScene loading = (LoadingScene)Object.FindObjectsOfType(typeof(LoadingScene))[0];
@@ -231,6 +231,37 @@ public class MenuTests {
 		Assert.Equal(new[]{"StartSession", "LogScreen Main Menu.", "LogScreen Options Main Menu.", "LogScreen Main Menu.", "LogScreen Options Main Menu.", "LogScreen Options Main Menu."},
 			GameObject.Find("GAv3").GetComponent<GoogleAnalyticsV3>().hits);
 		Assert.Empty(Engine.errors);
+	}
+
+	// The program started again with the same data folder finds the options chosen before.
+	[Fact]
+	public void MainMenu_options_chosen_are_there_at_the_next_start(){
+		StartMenu(false);
+		Host.Tap("Button4");
+		Host.Tap("TickDisable");
+		Host.Tap("TickHide");
+		Host.Tap("TickRight");
+		Host.Start("MainMenuAndroid");
+		Host.Frames(70);
+		Host.Tap("Button4");
+		Assert.True(Shown("TickerDisable") && Shown("TickerHide"));
+		Assert.Equal((0, 0, 1), (PlayerPrefs.GetInt("avoidDoubleTouching"), PlayerPrefs.GetInt("showPauseButton"), PlayerPrefs.GetInt("screenOrientation")));
+	}
+
+	// The Sandbox button lies under Reset: with Options open it is hidden like the other menu buttons.
+	[Fact]
+	public void MainMenu_reset_over_the_hidden_sandbox_button_asks_to_reset_and_stays_in_the_menu(){
+		StartMenu(false);
+		Assert.True(Shown("Button7"));
+		Host.Tap("Button4");
+		Assert.False(Shown("Button7") || Shown("Button7Text"));
+		Host.Tap(new Vector2(560, 115));
+		Host.Frames(2);
+		Assert.Equal("MainMenuAndroid", Application.loadedLevelName);
+		Assert.Contains("reset", GameObject.Find("ConfirmationDialog/Question").guiText.text);
+		Host.Tap("NoButton");
+		Host.Tap("BackButton");
+		Assert.True(Shown("Button7") && Shown("Button7Text"));
 	}
 
 	[Fact]

@@ -5,7 +5,7 @@ using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
-public class NativeTests {
+public class NativeTests : FreshPrefs {
 	[Fact]
 	public void CallNativeCode_labels_the_sum_computed_by_libnative(){
 		Assert.True(File.Exists(Path.Combine(AppContext.BaseDirectory, "libnative.so")));

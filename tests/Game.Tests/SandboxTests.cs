@@ -10,7 +10,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-public class SandboxTests {
+public class SandboxTests : FreshPrefs {
 	// The editor's tools: touch points (origin bottom-left) inside their GUI rects on the 800x480 screen.
 	static readonly Vector2 boxMenu = new Vector2(50, 450), noteCrateTool = new Vector2(50, 390), deadCrateTool = new Vector2(50, 330),
 		magicCrateTool = new Vector2(50, 270), metalCrateTool = new Vector2(50, 210), CPCrateTool = new Vector2(50, 150),

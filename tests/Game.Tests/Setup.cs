@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -13,4 +14,9 @@ static class Setup {
 		Directory.CreateDirectory(data);
 		Environment.SetEnvironmentVariable("GAME_DATA", data);
 	}
+}
+
+// PlayerPrefs last across starts, as on a phone: each test begins without them.
+public abstract class FreshPrefs {
+	protected FreshPrefs(){ PlayerPrefs.DeleteAll(); }
 }
