@@ -1,4 +1,5 @@
-// The start: loads the first scene and runs the game from commands typed on standard input, one a line.
+// The start: loads the first scene (or the one named, as opening a scene and pressing Play does) and runs the
+// game from commands typed on standard input, one a line.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -7,8 +8,8 @@ using UnityEngine;
 public static class Program {
 	const string usage = "commands: tap <name> | tap <x> <y> | key <KeyCode> [frames] | wait <frames> | quit";
 
-	public static void Main(){
-		Host.Start("MainMenuAndroid");
+	public static void Main(string[] args){
+		Host.Start(args.Length > 0 ? args[0] : "MainMenuAndroid");
 		Host.Frames(1);
 		Console.WriteLine(Host.Describe());
 		string line;

@@ -77,6 +77,7 @@ public static partial class Scenes {
 	// stand between it and the player's start, which is just out of the spurt's reach.
 	public static readonly Vector3 boss2Base = new Vector3(0, 0, 6), boss2PlayerStart = new Vector3(0, 0, -5.5f);
 	public static readonly Vector3[] boss2Cages = { new Vector3(0, 0, 3), new Vector3(0, 0, 1), new Vector3(0, 0, -1) };
+	public const float boss2Arena = 12;
 
 	static void Boss2Android(){
 		GameObject player = Level("Boss2Android");
@@ -137,6 +138,16 @@ public static partial class Scenes {
 			Obj("ParticleSmoke", monster.transform).AddComponent<ParticleSystem>();
 			cb.monster = monster.AddComponent<CageMonster>();
 			cb.monster.boss = boss.transform;
+		}
+
+		// The arena: its floor and a ring of walls 12 from the centre, inside the distance the sphere camera keeps
+		// from it, so the camera stays behind the player.
+		GameObject floor = GameObject.Find("Ground");
+		floor.transform.position = boss2Base + new Vector3(0, -0.5f, 0);
+		floor.transform.localScale = new Vector3(30, 1, 30);
+		for(int i = 0; i < 12; i++){
+			Quaternion turn = Quaternion.Euler(0, 30 * i, 0);
+			Block("ArenaWall" + i, boss2Base + turn * new Vector3(0, 1.5f, boss2Arena + 0.5f), new Vector3(7, 3, 1)).transform.rotation = turn;
 		}
 
 		Particle("SmokeExplosion").transform.position = boss2Base;

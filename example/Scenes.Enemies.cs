@@ -516,13 +516,13 @@ public static partial class Scenes {
 		lpb.endY = level9LavaDown;
 	}
 
-	// The spray kills (DeadlyParticle) while its collider is on; its jets are the children.
+	// The spray kills (DeadlyParticle) while its collider is on; its jets are the children, playing from the start.
 	static DeadlyFountain DeadlyFountain(Vector3 position, TriggerBoxController off){
 		GameObject fountain = Block("DeadlyFountain", position + new Vector3(0, 1.5f, 0), new Vector3(1, 3, 1));
 		fountain.tag = "DeadlyParticle";
 		fountain.collider.isTrigger = true;
 		fountain.collider.enabled = false;
-		for(int i = 0; i < 2; i++) Part("Jet" + i, fountain.transform).AddComponent<ParticleSystem>();
+		for(int i = 0; i < 2; i++) Part("Jet" + i, fountain.transform).AddComponent<ParticleSystem>().Play();
 		DeadlyFountain df = fountain.AddComponent<DeadlyFountain>();
 		df.startDelay = 2;
 		df.TBC = off;

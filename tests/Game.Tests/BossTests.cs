@@ -141,6 +141,24 @@ public class BossTests : FreshPrefs, IDisposable {
 		Assert.Empty(Engine.errors);
 	}
 
+	// Right and towards the camera the player stops at the arena's wall, inside the sphere camera's distance, and walks
+	// back from there.
+	[Fact]
+	public void Boss2_arena_wall_keeps_the_player_in_front_of_the_camera(){
+		Host.Start("Boss2Android");
+		Transform cam = Camera.main.transform, player = Player();
+		Assert.True(Until(() => cam.GetComponent<CutsceneBoss2>() == null, 300));
+		Input.SetAxis("Horizontal", 1);
+		Input.SetAxis("Vertical", -1);
+		Host.Frames(60);
+		Release();
+		Assert.False(Motor().isPlayerDead());
+		Assert.True(Vector3.Distance(player.position, Scenes.boss2PlayerStart) > 2);
+		Assert.True(Flat(player.position - Scenes.boss2Base).magnitude < Flat(cam.position - Scenes.boss2Base).magnitude - 1);
+		Assert.True(WalkTo(Scenes.boss2PlayerStart, 0.5f, 60));
+		Assert.Empty(Engine.errors);
+	}
+
 	[Fact]
 	public void Boss2_dies_after_three_bites_and_becomes_the_end_crystal(){
 		Host.Start("Boss2Android");

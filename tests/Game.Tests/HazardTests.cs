@@ -54,7 +54,8 @@ public class HazardTests : FreshPrefs {
 		Host.Start("Level9Android");
 		GameObject fountain = GameObject.Find("DeadlyFountain");
 		ParticleSystem jet = fountain.transform.GetChild(0).particleSystem;
-		jet.Play();
+		Engine.Frame();
+		Assert.True(jet.isPlaying);
 		Assert.True(Until(() => fountain.collider.enabled, 20));
 		Assert.True(Until(() => !jet.isPlaying, 60));
 		Assert.True(Until(() => !fountain.collider.enabled, 10));

@@ -16,6 +16,15 @@ public class MenuTests : FreshPrefs {
 		}
 	}
 
+	// The example started with a scene's name begins there, as opening that scene and pressing Play does.
+	[Fact]
+	public void Start_with_a_scene_name_begins_at_that_scene(){
+		System.Console.SetIn(new System.IO.StringReader("quit\n"));
+		Program.Main(new[]{"CreditsAndroid"});
+		Assert.Equal("CreditsAndroid", Application.loadedLevelName);
+		Assert.Empty(Engine.errors);
+	}
+
 	[Fact]
 	public void Logo_character_runs_left_then_idles_facing_the_camera(){
 		Host.Start("Logo");
