@@ -1,5 +1,5 @@
-// Builder of LevelSelect: the hub of the four worlds (a portal per level with its panel, the world texts and the
-// walls between worlds) and the shop. Along x: the shop at -6, the spawn at 0, level n's portal at
+// Builder of LevelSelect: the hub of the four worlds (a portal per level with its panel, the world texts, the
+// walls between worlds and the analytics) and the shop. Along x: the shop at -6, the spawn at 0, level n's portal at
 // levelSelectPortalX(n) two units behind the path (z = 2), the wall before world w at 15 * (w - 1).
 using UnityEngine;
 
@@ -56,6 +56,8 @@ public static partial class Scenes {
 		}
 		Portal("TeleporterBonusLevel1", 17, 1, levelSelectBonusPortal);
 		Obj("Areas").AddComponent<AreasBehaviour>();
+		GoogleAnalyticsV3 tracker = Obj("GAv3").AddComponent<GoogleAnalyticsV3>();
+		Obj("_ANALYTICS").AddComponent<AnalyticsLevelSelect>().googleAnalytics = tracker;
 
 		GameObject shop = Obj("Shop");
 		shop.transform.position = new Vector3(levelSelectShop, 1, levelSelectPortalZ);

@@ -33,6 +33,9 @@ public static partial class Scenes {
 		case "Boss1Android": Boss1Android(); break;
 		case "Boss2Android": Boss2Android(); break;
 		case "Boss3Android": Boss3Android(); break;
+		case "NativeTest": NativeTest(); break;
+		case "DynamicLoadTest": DynamicLoadTest(); break;
+		case "ScriptsTest": ScriptsTest(); break;
 		}
 	}
 

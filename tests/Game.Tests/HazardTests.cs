@@ -342,58 +342,31 @@ public class HazardTests : FreshPrefs {
 
 	[Fact]
 	public void Standalone_scripts_fade_walk_swap_materials_log_spin_keep_uvs_and_read_the_device_flag(){
-		Engine.Reset();
-		PlayerPrefs.SetInt("isAdreno", 1);
-		Camera cam = Scenes.MainCamera();
-		cam.transform.position = new Vector3(0, 2, -6);
-		Scenes.Texture("FadeTexture", 0.5f, 0.5f, 1, 1).enabled = false;
-		StoryFade fade = Scenes.Obj("Story").AddComponent<StoryFade>();
-		GameObject ground = Scenes.Obj("Ground");
-		ground.transform.position = new Vector3(0, -0.5f, 0);
-		ground.transform.localScale = new Vector3(20, 1, 20);
-		ground.AddComponent<BoxCollider>();
-		GameObject walker = Scenes.Obj("Walker");
-		walker.AddComponent<CharacterController>().center = new Vector3(0, 1, 0);
-		walker.AddComponent<PlayerController>();
-		GameObject frog = Scenes.Obj("Frog");
-		frog.AddComponent<MeshRenderer>();
-		MaterialChange mc = frog.AddComponent<MaterialChange>();
-		mc.frog = frog;
-		mc.mats = new[]{new Material(Shader.Find("A")), new Material(Shader.Find("B")), new Material(Shader.Find("C"))};
-		Scenes.Obj("Detector").AddComponent<DynamicBatchingDetector>();
-		GameObject cube = Scenes.Obj("Cube");
-		cube.AddComponent<MeshFilter>().mesh.uv = new[]{new Vector2(0, 0), new Vector2(1, 0.5f)};
-		cube.AddComponent<TestCode>();
-		cube.AddComponent<TestGyro>();
-		cube.AddComponent<TestRot>();
-		cube.AddComponent<CubeTEST>();
-		CheckAndroidDevice device = cube.AddComponent<CheckAndroidDevice>();
 		System.IO.StringWriter log = new System.IO.StringWriter();
 		System.IO.TextWriter stdout = System.Console.Out;
 		System.Console.SetOut(log);
 		try {
-			Engine.Frame();
+			Start("ScriptsTest", () => PlayerPrefs.SetInt("isAdreno", 1));
 			Input.SetTouches(new Touch(0, new Vector2(10, 10), TouchPhase.Began));
 			Engine.Frame();
 			Input.SetTouches();
-			cube.AddComponent<TestCode2>();
-			Engine.Frame();
-			Object.Destroy(cube.GetComponent<TestCode2>());
 		} finally {
 			System.Console.SetOut(stdout);
 		}
-		// TestCode logs the UVs; TestGyro the touch; TestCode2 times its loops; TestRot turns 6 degrees a frame.
+		GameObject cube = GameObject.Find("Cube"), walker = GameObject.Find("Walker"), frog = GameObject.Find("Frog");
+		cube.GetComponent<TestCode2>().enabled = false;
+		// TestCode logs the UVs; TestGyro the touch; TestCode2 times its loops (slow, so stopped now); TestRot turns 6 degrees a frame (one so far).
 		Assert.Contains("(1.0, 0.5)", log.ToString());
 		Assert.Contains("0. Began.", log.ToString());
 		Assert.Contains("Static -> Time elapsed: ", log.ToString());
-		Assert.Equal(18f, cube.transform.eulerAngles.y, 3);
+		Assert.Equal(6f, cube.transform.eulerAngles.y, 3);
 		// CubeTEST puts its UVs back each frame; CheckAndroidDevice reads the flag.
 		cube.GetComponent<MeshFilter>().mesh.uv = new Vector2[0];
 		Engine.Frame();
 		Assert.Equal(2, cube.GetComponent<MeshFilter>().mesh.uv.Length);
-		Assert.True((bool)typeof(CheckAndroidDevice).GetField("isAdrenoDevice", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(device));
+		Assert.True((bool)typeof(CheckAndroidDevice).GetField("isAdrenoDevice", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(cube.GetComponent<CheckAndroidDevice>()));
 		// DynamicBatchingDetector gives the main camera its replacement shader.
-		Assert.Equal("Transparent/DetectDynamicBatchingShader", ((Shader)typeof(Camera).GetField("replacementShaderInternal", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(cam)).name);
+		Assert.Equal("Transparent/DetectDynamicBatchingShader", ((Shader)typeof(Camera).GetField("replacementShaderInternal", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Camera.main)).name);
 
 		// PlayerController walks the stick's way, turned by the camera's yaw, at one unit a second.
 		Input.SetAxis("Horizontal", 1);
@@ -403,6 +376,7 @@ public class HazardTests : FreshPrefs {
 		Assert.True(Vector3.Angle(walker.transform.forward, Vector3.right) < 1);
 
 		// MaterialChange: >> and << step through the materials, wrapping round.
+		MaterialChange mc = frog.GetComponent<MaterialChange>();
 		Assert.Same(mc.mats[0], frog.renderer.material);
 		Assert.True(Host.Tap("<<"));
 		Assert.Same(mc.mats[2], frog.renderer.material);
@@ -410,6 +384,7 @@ public class HazardTests : FreshPrefs {
 		Assert.Same(mc.mats[0], frog.renderer.material);
 
 		// StoryFade: to black in a second, then back to clear in two.
+		StoryFade fade = GameObject.Find("Story").GetComponent<StoryFade>();
 		Assert.Equal(0, GameObject.Find("FadeTexture").guiTexture.color.a);
 		fade.setFading(1, Color.black);
 		Assert.True(Until(fade.getIsAtHalf, 32));

@@ -291,23 +291,9 @@ public class LevelSelectTests : FreshPrefs, IDisposable {
 
 	// DynamicLoadCamera (its own camera draws all but layer 26) with three sections 3 units apart along z.
 	static Transform StartDynamicLoad(){
-		Start("DynamicLevel", build: DynamicLevel);
+		Start("DynamicLoadTest");
 		Engine.Frame();
 		return GameObject.Find("DBGCOLLIDER").transform;
-	}
-
-	static void DynamicLevel(){
-		Scenes.Level("DynamicLevel");
-		GameObject.Find("Player/SK_Body").AddComponent<AdjustDynamicLayer>();
-		Scenes.Obj("DBGCOLLIDER");
-		GameObject go = Scenes.Obj("DynamicCamera");
-		go.AddComponent<Camera>().farClipPlane = 30;
-		DynamicLoadCamera dyn = go.AddComponent<DynamicLoadCamera>();
-		dyn.cameraPositions = new Transform[3];
-		for(int i = 0; i < 3; i++){
-			dyn.cameraPositions[i] = Scenes.Obj("Section" + i).transform;
-			dyn.cameraPositions[i].position = new Vector3(0, 0, -3 * i);
-		}
 	}
 
 	[Fact]
@@ -340,5 +326,6 @@ public class LevelSelectTests : FreshPrefs, IDisposable {
 		Host.Hold(KeyCode.D, 20);
 		Host.Frames(60);
 		Assert.Equal(new Vector3(0, 0, -3), moved.position);
+		Assert.Empty(Engine.errors);
 	}
 }

@@ -324,12 +324,11 @@ public class MenuTests : FreshPrefs {
 
 	[Fact]
 	public void Analytics_packets_queued_by_the_save_become_one_LogEvent_each_and_the_queue_empties(){
-		Engine.Reset();
 		SavedGameData.deleteSaveGame();
 		SavedGameData.analyticsPackets.Clear();
-		SavedGameData.loadSavedGame();
-		GoogleAnalyticsV3 tracker = new GameObject("GAv3").AddComponent<GoogleAnalyticsV3>();
-		new GameObject("_ANALYTICS").AddComponent<AnalyticsLevelSelect>().googleAnalytics = tracker;
+		Host.Start("LevelSelect");
+		Engine.Frame();
+		GoogleAnalyticsV3 tracker = GameObject.Find("GAv3").GetComponent<GoogleAnalyticsV3>();
 		SavedGameData.setBoughtItem(2, true);
 		SavedGameData.setFoundTreasure("Level1Android", 1);
 		SavedGameData.setLevelCompleted(3, 2);
