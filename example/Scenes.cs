@@ -7,7 +7,7 @@ public static partial class Scenes {
 	public static readonly string[] levels = {
 		"Logo", "Loading", "ErrorScreen", "MainMenuAndroid", "TutorialScene", "TutorialQuestion", "Level1Android", "LevelSelect", "CreditsAndroid",
 		"Level2Android", "Level3Android", "Level5Android", "Level6Android", "Level7Android", "Level8Android", "Level9Android", "Level11Android", "Level12Android",
-		"Boss1Android", "Boss2Android", "Boss3Android"
+		"Boss1Android", "Boss2Android", "Boss3Android", "Level10Android", "Level4Android", "Boss4Android", "BonusLevel1"
 	};
 
 	public static void Build(string name){
@@ -33,6 +33,10 @@ public static partial class Scenes {
 		case "Boss1Android": Boss1Android(); break;
 		case "Boss2Android": Boss2Android(); break;
 		case "Boss3Android": Boss3Android(); break;
+		case "Level10Android": Level10Android(); break;
+		case "Level4Android": Level4Android(); break;
+		case "Boss4Android": Boss4Android(); break;
+		case "BonusLevel1": BonusLevel1(); break;
 		}
 	}
 
