@@ -216,88 +216,42 @@ public class HazardTests : FreshPrefs {
 		Assert.Empty(Engine.errors);
 	}
 
-	// ---- The remaining scene scripts ----
-
-	// The child at index, made (with placeholders before it) when missing.
-	static Transform Kid(Transform parent, int index){
-		while(parent.childCount <= index) Scenes.Obj("Bone" + parent.childCount, parent);
-		return parent.GetChild(index);
-	}
+	// ---- The remaining scene scripts (Level4Android) ----
 
 	[Fact]
 	public void Level_scene_scripts_agent_waves_effect_timeout_visibility_recording_and_the_old_pool_do_their_part(){
-		Host.Start("Level5Android");
-		Engine.Frame();
-		PlayerPrefs.SetInt("playMode", 1);
+		Start("Level4Android", () => PlayerPrefs.SetInt("playMode", 1));
+		GameObject agent = GameObject.Find("Agent");
+		AgentBehaviour ab = agent.GetComponent<AgentBehaviour>();
+		Transform katana = agent.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Neck/Bip001 R Clavicle/Bip001 R UpperArm/Bip001 R Forearm/Katana");
+		GameObject[] waves = GameObject.Find("Waves").GetComponent<WaveSwitcher>().waves;
+		Transform holder = GameObject.Find("Cannon").transform;
+		GameObject fx = GameObject.Find("CannonSmoke");
+		GameObject junk = GameObject.Find("LoosePlank"), parked = GameObject.Find("NailedPlank");
+		GameObject seen = GameObject.Find("Barrel");
+		AdjustDynamicLayer adl = seen.GetComponent<AdjustDynamicLayer>();
+		AssemblingInfo rec = seen.GetComponent<AssemblingInfo>();
+		ControllingStuffOLD old = GameObject.Find("ControllerOLD").GetComponent<ControllingStuffOLD>();
 
-		GameObject agent = Scenes.Obj("Agent");
-		agent.transform.position = new Vector3(2, 0, 0);
-		agent.AddComponent<Animation>();
-		agent.AddComponent<CapsuleCollider>();
-		Kid(agent.transform, 1).gameObject.AddComponent<Rigidbody>().useGravity = false;
-		Transform katana = agent.transform;
-		foreach(int i in new[]{1, 2, 0, 0, 0, 2, 0, 0, 1}) katana = Kid(katana, i);
-		katana.gameObject.AddComponent<BoxCollider>();
-		AgentBehaviour ab = agent.AddComponent<AgentBehaviour>();
-		ab.minDist = 3;
-		ab.minSecondDist = 2.5f;
-
-		GameObject[] waves = new GameObject[4];
-		for(int i = 0; i < 4; i++){
-			waves[i] = Scenes.Obj("Wave" + i);
-			Scenes.Obj("Enemy", waves[i].transform);
-			Scenes.Obj("HARDDIFFEnemy", waves[i].transform);
-		}
-		agent.AddComponent<WaveSwitcher>().waves = waves;
-
-		GameObject holder = Scenes.Obj("EffectHolder");
-		GameObject fx = Scenes.Obj("Effect", holder.transform);
-		fx.transform.localPosition = new Vector3(0, 0.5f, 0);
-		fx.AddComponent<ParticleSystem>().loop = false;
-		fx.AddComponent<CFX_AutoDestructShuriken>();
-
-		GameObject junk = Scenes.Obj("Junk");
-		junk.AddComponent<Rigidbody>();
-		junk.AddComponent<DestroyTime>().timeOut = 1;
-		GameObject parked = Scenes.Obj("Parked");
-		parked.AddComponent<Rigidbody>().isKinematic = true;
-		parked.AddComponent<DestroyTime>().timeOut = 1;
-
-		GameObject seen = Scenes.Obj("Seen");
-		seen.transform.position = new Vector3(0, 0.5f, 2);
-		seen.AddComponent<MeshRenderer>();
-		AdjustDynamicLayer adl = seen.AddComponent<AdjustDynamicLayer>();
-		AssemblingInfo rec = seen.AddComponent<AssemblingInfo>();
-
-		ControllingStuffOLD old = Scenes.Obj("ControllerOLD").AddComponent<ControllingStuffOLD>();
-		old.brokenCrateObj = GameObject.Find("Controller").GetComponent<ControllingStuff>().brokenCrateObj;
-		Engine.Frame();
-
-		// AgentBehaviour: faces the player and fights it close by; once dead it loses its colliders and goes.
-		Engine.Frame();
-		Assert.True(agent.animation.IsPlaying("AgentCombat"));
-		Assert.True(Vector3.Angle(agent.transform.forward, Vector3.left) < 1);
-		ab.justDied(Vector3.zero);
-		Engine.Frame();
-		Assert.Null(agent.GetComponent<CapsuleCollider>());
-		Assert.Null(katana.GetComponent<BoxCollider>());
-		Assert.False(agent.animation.isPlaying);
+		// DestroyTime: the moving one goes at its time, the kinematic one waits.
+		Assert.True(Until(() => junk == null, 40));
+		Assert.NotNull(parked);
 
 		// WaveSwitcher: the first wave only, without the HARD-only enemies of waves 0-2; next and back.
 		Assert.True(waves[0].activeSelf);
 		Assert.False(waves[1].activeSelf);
 		Assert.Null(waves[0].transform.Find("HARDDIFFEnemy"));
 		Assert.NotNull(waves[3].transform.Find("HARDDIFFEnemy"));
-		agent.GetComponent<WaveSwitcher>().activateNextWave();
+		waves[0].transform.parent.GetComponent<WaveSwitcher>().activateNextWave();
 		Assert.False(waves[0].activeSelf);
 		Assert.True(waves[1].activeSelf);
 
 		// CFX_AutoDestructShuriken: let go, it follows its parent; once spent it is handed to the checkpoints.
 		fx.particleSystem.Play();
 		fx.transform.parent = null;
-		holder.transform.position = new Vector3(3, 1, 0);
+		holder.position += new Vector3(-1, 1, 0);
 		Engine.Frame();
-		Assert.Equal(new Vector3(3, 1.5f, 0), fx.transform.position);
+		Assert.Equal(holder.position + new Vector3(0, 0.5f, 0), fx.transform.position);
 
 		// AdjustDynamicLayer: in view, then behind the camera.
 		Assert.True(adl.isObjectVisible());
@@ -328,14 +282,23 @@ public class HazardTests : FreshPrefs {
 		old.addNCBackToPool(crate.gameObject);
 		Assert.False(crate.gameObject.activeSelf);
 
-		// DestroyTime: the moving one goes at its time, the kinematic one waits.
-		Assert.True(Until(() => junk == null, 30));
-		Assert.NotNull(parked);
+		// AgentBehaviour: faces the player and fights it close by; once dead it loses its colliders and goes.
+		Assert.True(WalkTo(new Vector3(Scenes.level4Agent.x, 0, 0), 0.1f));
+		Engine.Frame();
+		Assert.True(agent.animation.IsPlaying("AgentCombat"));
+		Vector3 toPlayer = Player().position - agent.transform.position;
+		toPlayer.y = 0;
+		Assert.True(Vector3.Angle(agent.transform.forward, toPlayer) < 1);
+		ab.justDied(Vector3.zero);
+		Engine.Frame();
+		Assert.Null(agent.GetComponent<CapsuleCollider>());
+		Assert.Null(katana.GetComponent<BoxCollider>());
+		Assert.False(agent.animation.isPlaying);
 
 		Assert.True(Until(() => agent == null, 100));
 		Assert.True(Until(() => !fx.activeSelf, 150));
 		DieAndRespawn();
-		Assert.Equal(holder.transform, fx.transform.parent);
+		Assert.Equal(holder, fx.transform.parent);
 		Assert.Equal(new Vector3(0, 0.5f, 0), fx.transform.localPosition);
 		Assert.Empty(Engine.errors);
 	}

@@ -227,42 +227,35 @@ public class LevelSelectTests : FreshPrefs, IDisposable {
 
 	// --- Cameras ---
 
-	// A level on a camera rail, with a teleport to a target on the given layer.
-	static void StartCameraLevel(int teleportLayer){
-		Start("CameraLevel", build: () => {
-			Scenes.Level("CameraLevel");
-			Scenes.CameraRail(new Vector3(-10, 2.5f, -6), new Vector3(25, 2.5f, -6), new Vector3(50, 3, -6));
-			TeleportTo teleport = Scenes.TriggerBox("Teleport", new Vector3(0, 1, -3), Vector3.one).gameObject.AddComponent<TeleportTo>();
-			teleport.teleportPosition = Scenes.Obj("TeleportTarget").transform;
-			teleport.teleportPosition.position = new Vector3(20, 0, 2);
-			teleport.teleportPosition.gameObject.layer = teleportLayer;
-			teleport.teleportTrigger = teleport.GetComponent<TriggerBoxController>();
-		});
+	// BonusLevel1: a level on a camera rail, with a teleport beside the start to a target on layer 20.
+	static void StartCameraLevel(){
+		Start("BonusLevel1");
 		Engine.Frame();
 	}
 
 	// The shake is checked where the countdown and explosion boxes start and stop it (HazardTests).
 	[Fact]
 	public void Rail_camera_follows_the_player_along_its_nodes_and_a_teleport_snaps_it(){
-		StartCameraLevel(20);
+		StartCameraLevel();
 		Transform cam = Camera.main.transform;
 		WalkTo(new Vector3(-1, 0, 0), 0.1f);
 		Host.Frames(60);
 		Assert.Equal(Player().position.x, cam.position.x, 2);
 		Assert.Equal(new Vector2(2.5f, -6), new Vector2(cam.position.y, cam.position.z));
 
-		WalkTo(new Vector3(0, 0, -3), 0.1f, done: () => Player().position.x > 10);
-		Assert.Equal(20, Player().position.x, 3);
-		Assert.True(Vector3.Distance(new Vector3(20, 2.5f, -6), cam.position) < 0.001f);
+		WalkTo(new Vector3(Scenes.bonusTeleport.x, 0, Scenes.bonusTeleport.z), 0.1f, done: () => Player().position.x > 10);
+		Assert.Equal(Scenes.bonusTeleportTarget.x, Player().position.x, 3);
+		Assert.True(Vector3.Distance(new Vector3(Scenes.bonusTeleportTarget.x, 2.5f, -6), cam.position) < 0.001f);
 		Assert.Empty(Engine.errors);
 	}
 
 	[Fact]
 	public void Teleport_to_a_target_off_layer_20_moves_the_player_but_leaves_the_camera_gliding(){
-		StartCameraLevel(0);
+		StartCameraLevel();
+		GameObject.Find("TeleportTarget").layer = 0;
 		Transform cam = Camera.main.transform;
-		WalkTo(new Vector3(0, 0, -3), 0.1f, done: () => Player().position.x > 10);
-		Assert.Equal(20, Player().position.x, 3);
+		WalkTo(new Vector3(Scenes.bonusTeleport.x, 0, Scenes.bonusTeleport.z), 0.1f, done: () => Player().position.x > 10);
+		Assert.Equal(Scenes.bonusTeleportTarget.x, Player().position.x, 3);
 		Assert.True(cam.position.x < 5);
 	}
 
