@@ -168,6 +168,9 @@ public static partial class Scenes {
 	static void Boss3Android(){
 		Level("Boss3Android");
 		At("Boss", new Vector3(0, 0, 8)).AddComponent<GorouchBehaviour>();
+		// Its intro and boss GUI scripts, which do nothing of their own.
+		Camera.main.gameObject.AddComponent<CutsceneGorouch>();
+		GameObject.Find("GUICamera").AddComponent<BossGUI>();
 		GameObject arrow = Obj("ArcherArrow");
 		arrow.tag = "EnemySword";
 		BoxCollider shaft = arrow.AddComponent<BoxCollider>();

@@ -1,6 +1,7 @@
 // Builders for the test scenes: the scripts no level holds, each with the objects its code looks up.
 // NativeTest: the native plug-in's call (CallNativeCode) and the assembly loaded from a TextAsset (LoadAsm).
-// DynamicLoadTest: DynamicLoadCamera on a level, with its sections. ScriptsTest: the small standalone scripts.
+// DynamicLoadTest: DynamicLoadCamera on a level, with its sections. ScriptsTest: the small standalone scripts, and
+// those that do nothing.
 using System;
 using System.IO;
 using UnityEngine;
@@ -52,5 +53,12 @@ public static partial class Scenes {
 		cube.AddComponent<TestRot>();
 		cube.AddComponent<CubeTEST>();
 		cube.AddComponent<CheckAndroidDevice>();
+		// The scripts with no behaviour of their own, on the main camera as a level's camera would hold them.
+		GameObject cam = Camera.main.gameObject;
+		cam.AddComponent<FixedCameraMovement>();
+		cam.AddComponent<EasyActivate>().checkpoints = new GameObject[0];
+		cam.AddComponent<TimeRelicBehaviour>();
+		cam.AddComponent<DMATest>();
+		cam.AddComponent<TCPDebugger>();
 	}
 }
