@@ -225,7 +225,8 @@ public class HazardTests : FreshPrefs {
 		GameObject agent = GameObject.Find("Agent");
 		AgentBehaviour ab = agent.GetComponent<AgentBehaviour>();
 		Transform katana = agent.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Neck/Bip001 R Clavicle/Bip001 R UpperArm/Bip001 R Forearm/Katana");
-		GameObject[] waves = GameObject.Find("Waves").GetComponent<WaveSwitcher>().waves;
+		WaveSwitcher switcher = GameObject.Find("Waves").GetComponent<WaveSwitcher>();
+		GameObject[] waves = switcher.waves;
 		Transform holder = GameObject.Find("Cannon").transform;
 		GameObject fx = GameObject.Find("CannonSmoke");
 		GameObject junk = GameObject.Find("LoosePlank"), parked = GameObject.Find("NailedPlank");
@@ -243,7 +244,7 @@ public class HazardTests : FreshPrefs {
 		Assert.False(waves[1].activeSelf);
 		Assert.Null(waves[0].transform.Find("HARDDIFFEnemy"));
 		Assert.NotNull(waves[3].transform.Find("HARDDIFFEnemy"));
-		waves[0].transform.parent.GetComponent<WaveSwitcher>().activateNextWave();
+		switcher.activateNextWave();
 		Assert.False(waves[0].activeSelf);
 		Assert.True(waves[1].activeSelf);
 
