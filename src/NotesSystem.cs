@@ -19,6 +19,8 @@ public class NotesSystem : MonoBehaviour {
 			for (int i = 0; i < amountNotes; ++i) {
 				allNotes[i] = transform.GetChild(i).gameObject;
 				allStartY[i] = allNotes[i].transform.position.y;
+				// The note keeps its place for the respawn, which puts it back there.
+				allNotes[i].GetComponent<MusicNoteBehaviour>().resetPositions(false);
 				// The group drives every note itself, so the per-note scripts are switched off to
 				// avoid moving notes twice.
 				allNotes[i].GetComponent<MusicNoteBehaviour>().enabled = false;
@@ -47,8 +49,8 @@ public class NotesSystem : MonoBehaviour {
 		Vector3 pos;
 		for (i = 0; i < amountNotes; ++i) {
 			note = allNotes[i];
-			// Destroyed notes test as null and are skipped.
-			if (!note)
+			// Destroyed notes test as null and are skipped, and so are taken ones (their collider is off).
+			if (!note || !note.collider.enabled)
 				continue;
 			
 			pos = note.transform.position;

@@ -44,7 +44,7 @@ public class LevelsTests : FreshPrefs, IDisposable {
 	}
 
 	[Fact]
-	public void The_note_group_bobs_and_turns_its_notes_together_with_their_own_scripts_off(){
+	public void The_note_group_bobs_and_turns_its_notes_together_with_their_own_scripts_off_counts_them_taken_and_puts_them_back_on_respawn(){
 		Host.Start("Level10Android");
 		Transform[] notes = GameObject.Find("NotesSystem").transform.Cast<Transform>().ToArray();
 		Quaternion start = notes[0].rotation;
@@ -55,6 +55,23 @@ public class LevelsTests : FreshPrefs, IDisposable {
 			Assert.False(note.GetComponent<MusicNoteBehaviour>().enabled);
 			Assert.Equal(notes[0].position.y, note.position.y);
 			Assert.Equal(notes[0].rotation, note.rotation);
+		}
+		CollectingStuff CF = Player().GetComponent<CollectingStuff>();
+		Assert.True(WalkTo(new Vector3(Scenes.level10NoteGroup - 1, 0, 0), 0.1f));
+		Host.Frames(40);
+		int before = CF.getNotes();
+		Assert.True(WalkTo(new Vector3(Scenes.level10NoteGroup + 2.5f, 0, 0), 0.1f));
+		Host.Frames(40);
+		Assert.Equal(before + 4, CF.getNotes());
+		Assert.Equal((before + 4).ToString(), GameObject.Find("GUICamera/NotesLabel").guiText.text);
+
+		DieAndRespawn();
+		Host.Frames(5);
+		Assert.Equal(0, CF.getNotes());
+		for(int i = 0; i < notes.Length; i++){
+			Assert.True(notes[i].gameObject.activeSelf && notes[i].collider.enabled);
+			Assert.Equal(Scenes.level10NoteGroup + 0.5f * i, notes[i].position.x, 3);
+			Assert.InRange(notes[i].position.y, 0.44f, 0.56f);
 		}
 		Assert.Empty(Engine.errors);
 	}
