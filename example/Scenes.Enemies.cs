@@ -201,7 +201,8 @@ public static partial class Scenes {
 		return bricks;
 	}
 
-	// Level2Android: a skeleton waits behind the player (x -4.5) behind a wall of bricks; the box at x 1.5
+	// Level2Android: a skeleton waits behind the player (x -4.5) behind a wall of bricks, a second wall at x -7
+	// behind it; the box at x 1.5
 	// starts its chase along its route: through a crate at x -2, a knock-back at x -1 (the falling rock
 	// beside it drops, the camera rail's link from CameraNode1 is cut), then on along x. SkeletonEnemy2 is
 	// the duplicate it would wake at a node named "11".
@@ -225,6 +226,7 @@ public static partial class Scenes {
 		SkeletonEnemyBehaviour seb = first.GetComponent<SkeletonEnemyBehaviour>();
 		seb.duplicateSkeleton = second;
 		seb.breakBricks1 = Bricks(new Vector3(-3.7f, 0.25f, 0), 2);
+		seb.breakBricks2 = Bricks(new Vector3(-7, 0.25f, 0), 2);
 	}
 
 	static GameObject Skeleton(string name, Vector3 position, GameObject player, TriggerBoxController start, GameObject route, GameObject camNode){
@@ -570,7 +572,7 @@ public static partial class Scenes {
 	}
 
 	// Level11Android: slow motion and countdowns. A slow-motion box at x 3 that also blows up the dead
-	// crate beside it; a countdown box at x -3 (TimerKill on the player, 2 s); the box at x -8 whose
+	// crate beside it, a second one right after it at x 4; a countdown box at x -3 (TimerKill on the player, 2 s); the box at x -8 whose
 	// explosion stops the countdown.
 	public static readonly Vector3 level11Slow = new Vector3(3, 1, 0), level11Countdown = new Vector3(-3, 1, 0),
 		level11Stop = new Vector3(-8, 1, 0);
@@ -582,9 +584,9 @@ public static partial class Scenes {
 		Obj("AudioHeartbeat").AddComponent<AudioSource>();
 		Obj("LavaSound").AddComponent<AudioSource>();
 		TimeManipulator slow = Obj("TimeManipulator").AddComponent<TimeManipulator>();
-		slow.triggerBoxes = new TriggerBoxController[]{TriggerBox("SlowMotionBox", level11Slow, new Vector3(1, 2, 2))};
+		slow.triggerBoxes = new TriggerBoxController[]{TriggerBox("SlowMotionBox", level11Slow, new Vector3(1, 2, 2)), TriggerBox("SlowMotionBox2", level11Slow + Vector3.right, new Vector3(1, 2, 2))};
 		slow.explodingCrate = Crate("DeadCrate", level11Slow + new Vector3(0, -0.5f, 3));
-		slow.explodeCrate = new bool[]{true};
+		slow.explodeCrate = new bool[]{true, false};
 		TriggerBoxController countdown = TriggerBox("CountdownBox", level11Countdown, new Vector3(1, 2, 2));
 		TimerStartBehaviour start = countdown.gameObject.AddComponent<TimerStartBehaviour>();
 		start.maxElapsed = level11Seconds;

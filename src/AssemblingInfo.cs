@@ -27,13 +27,11 @@ public class AssemblingInfo : MonoBehaviour
 	void Update () 
 	{
 		// Frames where the game is paused (timeScale 0) are not recorded, so pauses leave no
-		// duplicate entries.
-		if (shouldRecord && Time.timeScale != 0)
+		// duplicate entries. Recording stops once the 300 slots are full.
+		if (shouldRecord && Time.timeScale != 0 && currPos < savePos.Length)
 		{
 			savePos[currPos] = transform.localPosition;
 			saveRot[currPos] = transform.localRotation;
-			// There is no bound check, so more than 300 recorded frames runs past the end of the
-			// buffers.
 			currPos++;
 		}
 
@@ -94,6 +92,10 @@ public class AssemblingInfo : MonoBehaviour
 
 	public void recordOneNow()
 	{
+		if (currPos == savePos.Length)
+		{
+			return;
+		}
 		savePos[currPos] = transform.localPosition;
 		saveRot[currPos] = transform.localRotation;
 		currPos++;

@@ -34,7 +34,7 @@ public class CFX_AutoDestructShuriken : MonoBehaviour {
 	public void reloadProperties() {
 		timeWait = 0f;
 		// Re-attaching needs parentInst to be set. Otherwise the effect stays wherever it is.
-		if (!unfollow) {
+		if (!unfollow && parentInst) {
 			transform.parent = parentInst.transform;
 			transform.localPosition = origPos;
 		}

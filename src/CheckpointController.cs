@@ -240,6 +240,15 @@ public class CheckpointController : MonoBehaviour {
 			} else {
 				hasBreakBricks1 = false;
 			}
+			if(skeletonEnemy1.breakBricks2[0].rigidbody.isKinematic == true) {
+				hasBreakBricks2 = true;
+				for(int a = 0; a < skeletonEnemy1.breakBricks2.Length; a++) {
+					breakBricks2Pos[a] = skeletonEnemy1.breakBricks2[a].transform.position;
+					breakBricks2Rot[a] = skeletonEnemy1.breakBricks2[a].transform.rotation;
+				}
+			} else {
+				hasBreakBricks2 = false;
+			}
 			// skeletons
 			SED = new SkeletonEnemyData(skeletonEnemy1.isChasing, skeletonEnemy1.getCurrentNode(), skeletonEnemy1.transform.position, skeletonEnemy1.getCurrSpeed(), skeletonEnemy1.getIsDoingAnim(), skeletonEnemy1.enabled, skeletonEnemy1.collider.enabled, skeletonEnemy1.getJustStarted());
 			SED2 = new SkeletonEnemyData(skeletonEnemy2.isChasing, skeletonEnemy2.getCurrentNode(), skeletonEnemy2.transform.position, skeletonEnemy2.getCurrSpeed(), skeletonEnemy2.getIsDoingAnim(), skeletonEnemy2.enabled, skeletonEnemy2.collider.enabled, skeletonEnemy2.getJustStarted());

@@ -65,8 +65,13 @@ public class CheckpointTextAnimation : MonoBehaviour {
 	}
 	
 	public void startAnimation() {
+		if(fadingOut) {
+			renderer.sharedMaterial.color = origColor;
+		}
 		animationStarted = true;
 		goingUp = true;
+		doingRotate = false;
+		fadingOut = false;
 		totalRot = 0;
 		speedCPRotText = maxSpeedCPRotText;
 		// Zero width means the text expands from nothing.

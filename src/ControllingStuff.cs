@@ -354,7 +354,7 @@ public class ControllingStuff : MonoBehaviour {
 		}
 
 		//NCLPool
-		for (int i = 0; i < poolNCCount; i++) {
+		for (int i = 0; i < poolNCLCount; i++) {
 			GameObject ncObj = (GameObject)Instantiate(brokenCrateObj);
 			// Large crates reuse the same prefab, scaled by 2.4 and registered with pool type 4.
 			ncObj.transform.localScale *= 2.4f;
@@ -661,7 +661,7 @@ public class ControllingStuff : MonoBehaviour {
 		distance[1] = cam.farClipPlane-1;
 		if (Application.loadedLevelName == "Level9Android") {
 			cam.farClipPlane += 2*cam.farClipPlane;
-		} else if (qualitySetting != 2 || Application.loadedLevelName != "Boss1Android" || Application.loadedLevelName != "Level8Android") {
+		} else if (qualitySetting != 2 || Application.loadedLevelName != "Boss1Android" && Application.loadedLevelName != "Level8Android") {
 			cam.farClipPlane += 1.5f*cam.farClipPlane;
 		} else {
 			cam.farClipPlane += 1.2f*cam.farClipPlane;

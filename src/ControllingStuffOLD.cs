@@ -53,7 +53,9 @@ public class ControllingStuffOLD : MonoBehaviour {
 		tmpData.power = power;
 		
 		// Requests pile up at currWaitForPoolNCCount and are taken back from the end, so the
-		// newest request is served first.
+		// newest request is served first. Requests beyond the queue's size are dropped.
+		if(currWaitForPoolNCCount == waitPoolNCCount)
+			return;
 		waitForPoolNC[currWaitForPoolNCCount] = tmpData;
 		currWaitForPoolNCCount++;
 	}

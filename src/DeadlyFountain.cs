@@ -20,6 +20,7 @@ public class DeadlyFountain : MonoBehaviour {
 		stopWatering = false;
 		timeWater = startDelay;
 		isWatering = true;
+		enablePS();
 	}
 
 	void Update () {

@@ -19,8 +19,8 @@ public class PlayerController : MonoBehaviour {
 			float camAxis = m_mainCamera.transform.localEulerAngles.y;
 			Quaternion tempQuat = Quaternion.AngleAxis (camAxis, new Vector3 (0.0f, 1.0f, 0.0f));
 			movement = tempQuat * movement;
-			movement *= speed;
 			movement = movement.normalized;
+			movement *= speed;
 			CharacterController controller = GetComponent<CharacterController>();
 			controller.Move (movement*Time.deltaTime);
 			// Only runs with non-zero input, so LookRotation never gets a zero vector.

@@ -152,8 +152,7 @@ public class PunchingHit : MonoBehaviour {
 		AudioSource temp=punchesSound;
 		temp.transform.position=impactPoint;
 
-		// The third part from 1.22 plays to the end of the clip, so stopPunchTime is left
-		// unchanged.
+		// The third part from 1.22 plays to the end of the clip, so stopPunchTime is cleared.
 		if(Random.value>0.66f) {
 			punchesSound.time=0;
 			stopPunchTime=0.6f;
@@ -164,6 +163,7 @@ public class PunchingHit : MonoBehaviour {
 			punchesSound.Play();
 		} else {
 			punchesSound.time=1.22f;
+			stopPunchTime=-1;
 			punchesSound.Play();
 		}
 	}
@@ -190,6 +190,7 @@ public class PunchingHit : MonoBehaviour {
 			temp.transform.position=impactPoint;
 
 			punchesSound.time=1.22f;
+			stopPunchTime=-1;
 			punchesSound.Play();
 		}
 	}

@@ -82,9 +82,8 @@ public class SoundController : MonoBehaviour {
 	public void enableAudioTheme() {
 		GameObject audioTheme = GameObject.Find("AudioTheme");
 		GameObject magicModeObj = GameObject.Find("MagicMode");
-		// && binds tighter than ||, so this reads (audioTheme && !isVinylMode) || (isVinylMode &&
-		// VM.useOriginal). VM is only read in vinyl mode.
-		if(audioTheme && !isVinylMode || isVinylMode && VM.useOriginal) {
+		// VM is only read in vinyl mode.
+		if(audioTheme && (!isVinylMode || VM.useOriginal)) {
 			audioTheme.audio.enabled = true;
 			audioTheme.audio.Play();
 		}
@@ -103,14 +102,13 @@ public class SoundController : MonoBehaviour {
 			// Random pitch from 1.0 to 1.5 so repeated breaks don't sound identical.
 			DCSounds[--amountDCSounds].pitch = (Random.value/2) + 1.0f;
 			DCSounds[amountDCSounds].Play();
-			amountDCSounds--;
 			total++;
 		}
 		total = 0;
 		while(amountNCSounds > 0 && total < 3) {
 			NCSounds[--amountNCSounds].pitch = (Random.value/2) + 1.0f;
 			NCSounds[amountNCSounds].Play();
-			amountNCSounds--;
+			total++;
 		}
 		total = 0;
 		if(amountDCSounds > 0) {
@@ -171,6 +169,9 @@ public class SoundController : MonoBehaviour {
 			sounds[i].mute = true;
 		}
 		//Exception, the theme music is not muted here
-		GameObject.Find("AudioTheme").audio.mute = false;
+		GameObject audioTheme = GameObject.Find("AudioTheme");
+		if(audioTheme) {
+			audioTheme.audio.mute = false;
+		}
 	}
 }

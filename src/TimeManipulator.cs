@@ -13,6 +13,7 @@ public class TimeManipulator : MonoBehaviour {
 	private bool[] isFirstTime;
 	private AudioSource audioTheme;
 	private AudioSource audioHeartbeat;
+	private float heartbeatVolume;
 	private float[] savedPitchs;
 	private float[] savedVolumes;
 
@@ -53,6 +54,7 @@ public class TimeManipulator : MonoBehaviour {
 			bukuMaterial = GameObject.Find("SK_Body").renderer;
 		}
 		audioHeartbeat = GameObject.Find("AudioHeartbeat").audio;
+		heartbeatVolume = audioHeartbeat.volume;
 		PH = GameObject.Find("PunchingBounds").GetComponent<PunchingHit>();
 	}
 	
@@ -79,6 +81,15 @@ public class TimeManipulator : MonoBehaviour {
 					totalDTime = 0;
 					savedPitch = audioTheme.pitch;
 					savedVolume = audioTheme.volume;
+					// A box entered while another one keeps time slowed takes that box's saved
+					// values, so leaving goes back to the state from before any slow motion.
+					for(int j = 0; j < triggerBoxes.Length; j++) {
+						if(j != i && isBoxTriggered[j]) {
+							savedTimeScale = savedTimeScales[j];
+							savedPitch = savedPitchs[j];
+							savedVolume = savedVolumes[j];
+						}
+					}
 					audioTheme.volume /= 1.5f;
 					isFirst = true;
 					if(explodingCrate && explodeCrate[i]) {
@@ -134,13 +145,14 @@ public class TimeManipulator : MonoBehaviour {
 					if(audioTheme.pitch > 1f) {
 						audioTheme.pitch = 1f;
 					}
-					// At or above 1 the time scale snaps to exactly 1 and the saved volume
-					// returns.
+					// At or above 1 the time scale snaps to exactly 1 and the saved volumes
+					// return.
 					if(Time.timeScale >= 1f) {
 						audioTheme.volume = savedVolume;
 						isTriggered = false;
 						Time.timeScale = 1f;
 						audioHeartbeat.Stop();
+						audioHeartbeat.volume = heartbeatVolume;
 					}
 					Time.fixedDeltaTime = 0.02f*Time.timeScale;
 				}

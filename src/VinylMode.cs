@@ -134,10 +134,12 @@ public class VinylMode : MonoBehaviour {
 	
 	/// <summary>
 	/// Restores the pre-countdown state for a retry: alpha back to 1, counters cleared, time plates
-	/// re-armed. countDown is reactivated because the fade deactivates it.
+	/// re-armed. countDown is reactivated because the fade deactivates it, and the timer because
+	/// the question hides it.
 	/// </summary>
 	void resetObjectState() {
 		a = 1.0f;
+		timer.SetActive(true);
 		timer.guiText.enabled = false;
 		countDown.guiText.text = "3";
 		countDown.guiText.enabled = true;

@@ -239,6 +239,7 @@ public class EnemyTests : FreshPrefs {
 		Assert.False(seb.isChasing);
 		Assert.True(seb.getJustStarted());
 		Assert.True(seb.breakBricks1[0].rigidbody.isKinematic);
+		Assert.Equal(new Vector3(-7, 0.25f, 0), seb.breakBricks2[0].transform.position);
 		Assert.True(crate.activeSelf);
 		Assert.Equal(rockStart, rock.position);
 		Assert.NotNull(camNode.attachedToNodes[0]);

@@ -70,6 +70,10 @@ public class HazardTests : FreshPrefs {
 		Host.Frames(200);
 		Assert.False(fountain.collider.enabled);
 		Assert.False(jet.isPlaying);
+		// A respawn sets it spraying again.
+		cm.killPlayer();
+		Assert.True(Until(() => !cm.isPlayerDead(), 200));
+		Assert.True(jet.isPlaying);
 		Assert.Empty(Engine.errors);
 	}
 
@@ -150,8 +154,11 @@ public class HazardTests : FreshPrefs {
 		Assert.Equal(0.02f * Time.timeScale, Time.fixedDeltaTime, 5);
 		Assert.False(Motor().isPlayerDead());
 
-		Assert.True(WalkTo(Vector3.zero, 0.3f));
+		// On into the second box while time is slowed, then back out of both.
+		Assert.True(WalkTo(Scenes.level11Slow + Vector3.right, 0.3f, 1000));
+		Assert.True(WalkTo(Vector3.zero, 0.3f, 1000));
 		Assert.True(Until(() => Time.timeScale == 1, 60));
+		Assert.Equal(1, theme.pitch);
 		Assert.Equal(1, theme.volume);
 		Assert.False(GameObject.Find("AudioHeartbeat").audio.isPlaying);
 		Assert.Empty(Engine.errors);
@@ -302,6 +309,12 @@ public class HazardTests : FreshPrefs {
 		DieAndRespawn();
 		Assert.Equal(holder, fx.transform.parent);
 		Assert.Equal(new Vector3(0, 0.5f, 0), fx.transform.localPosition);
+
+		// A recording longer than its 300 slots, and more requests than the old pool's queue holds, keep what fits.
+		rec.DoAssembleRecording();
+		Host.Frames(310);
+		rec.recordOneNow();
+		for(int i = 0; i < 201; i++) old.queueNoteCrateFromPool(at, Quaternion.identity, false, at, 20, 100);
 		Assert.Empty(Engine.errors);
 	}
 
@@ -333,11 +346,11 @@ public class HazardTests : FreshPrefs {
 		// DynamicBatchingDetector gives the main camera its replacement shader.
 		Assert.Equal("Transparent/DetectDynamicBatchingShader", ((Shader)typeof(Camera).GetField("replacementShaderInternal", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Camera.main)).name);
 
-		// PlayerController walks the stick's way, turned by the camera's yaw, at one unit a second.
+		// PlayerController walks the stick's way, turned by the camera's yaw, at its speed.
 		Input.SetAxis("Horizontal", 1);
 		Host.Frames(30);
 		Input.SetAxis("Horizontal", float.NaN);
-		Assert.Equal(1f, walker.transform.position.x, 1);
+		Assert.Equal(walker.GetComponent<PlayerController>().speed, walker.transform.position.x, 1);
 		Assert.True(Vector3.Angle(walker.transform.forward, Vector3.right) < 1);
 
 		// MaterialChange: >> and << step through the materials, wrapping round.

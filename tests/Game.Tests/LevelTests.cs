@@ -114,6 +114,14 @@ public class LevelTests : FreshPrefs {
 	[Fact]
 	public void A_punch_or_a_landing_breaks_a_crate_into_pooled_debris_with_notes_that_goes_back_to_its_pool(){
 		Start();
+		// Breaks in one frame each get a pooled sound: two of dead crates, three of the others.
+		SoundController sc = Camera.main.GetComponent<SoundController>();
+		for(int i = 0; i < 5; i++) sc.breakingCrateSound(i < 2 ? 1 : 2);
+		Engine.Frame();
+		AudioSource[] playing = Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>().Where(s => s.isPlaying).ToArray();
+		Assert.Equal(2, playing.Count(s => s.name.StartsWith("BreakDeadCrateSound")));
+		Assert.Equal(3, playing.Count(s => s.name.StartsWith("BreakCrateSound")));
+
 		GameObject crate = CrateAt("Crates", Scenes.level1Crate);
 		WalkAndPunch(Scenes.level1Crate);
 		Assert.False(crate.activeSelf);
