@@ -63,12 +63,12 @@ public class Boss1Behaviour : MonoBehaviour {
 		currentState = 1;
 		totalTime = 0;
 		amount = 0;
+		noZombieKill = false;
 		destroyZombies();
 		jumpBridges1.SetActive(false);
 		multiplierNormalThrows = 0;
 		multiplierSpecialThrows = 0;
 		normalAmountThrows = 4;
-		noZombieKill = false;
 		timeNormalThrow = 0.5f;
 		timeRot = 0;
 		loopTime = 0;
@@ -156,7 +156,7 @@ public class Boss1Behaviour : MonoBehaviour {
 		}
 		// State 16 is reached after the second hit. It shortens the throw delay to 0.13s, adds 10
 		// normal throws and spawns three zombies. Setting noZombieKill keeps destroyZombies from
-		// removing these and any later ones.
+		// removing these and any later ones until the next reset.
 		if(currentState == 16 && totalTime > 0.8f){
 			//back to battle MORE ZOMBIES!
 			multiplierNormalThrows = 0;
@@ -268,9 +268,8 @@ public class Boss1Behaviour : MonoBehaviour {
 			case 1:
 				GameObject zomb = (GameObject)Instantiate(zombie, transform.position, Quaternion.identity);
 				zomb.GetComponent<ZombieBehaviour>().doJob(2);
-				// zombieScr holds 10 entries. currentZombie is reset only in destroyZombies, which
-				// returns early once noZombieKill is set, so further summons keep growing the
-				// index.
+				// zombieScr holds 10 entries. currentZombie is reset in destroyZombies, also once
+				// noZombieKill is set, so each summon starts again from slot 0.
 				zombieScr[currentZombie++] = zomb.GetComponent<ZombieBehaviour>();
 				multiplierNormalThrows+=0.3f;
 				multiplierSpecialThrows+=0.3f;
@@ -342,6 +341,7 @@ public class Boss1Behaviour : MonoBehaviour {
 			CAM.GetComponent<RailCamera>().enabled = false;
 			goToFixed = true;
 			destroyZombies();
+			totalTime = 0;
 			//back to battle
 			currentState = 17;
 		}
@@ -437,10 +437,11 @@ public class Boss1Behaviour : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Slots whose zombie has already been destroyed test false and are skipped.
+	/// Slots whose zombie has already been destroyed test false and are skipped. While noZombieKill
+	/// is set the zombies are left alive and only the slots are freed.
 	/// </summary>
 	private void destroyZombies(){
-		if(noZombieKill) return;
+		if(noZombieKill){ currentZombie = 0; return; }
 		for(int i=0; i<currentZombie; i++){
 			if(zombieScr[i]){
 				zombieScr[i].destroyYourself();

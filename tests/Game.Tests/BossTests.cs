@@ -197,6 +197,26 @@ public class BossTests : FreshPrefs, IDisposable {
 	}
 
 	[Fact]
+	public void Boss1_after_its_second_hit_opens_its_window_again_each_time_one_is_left_unused(){
+		Host.Start("Boss1Android");
+		GameObject player = OnRock(1);
+		CharacterMotor cm = player.GetComponent<CharacterMotor>();
+		Boss1Behaviour boss = GameObject.Find("Boss").GetComponent<Boss1Behaviour>();
+		for(int hit = 1; hit <= 2; hit++){
+			Assert.True(Until(boss.isVulnerable, 1000));
+			Punch(player, boss);
+			Assert.True(Until(() => cm.enabled && cm.IsGrounded() && player.transform.position.y > 0.9f, 150));
+		}
+		for(int window = 0; window < 3; window++){
+			Assert.True(Until(boss.isVulnerable, 1000));
+			Assert.True(Until(() => !boss.isVulnerable(), 400));
+		}
+		Assert.Equal(1, boss.getLives());
+		Assert.False(cm.isPlayerDead());
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
 	public void Boss1_projectile_kills_the_player_the_boss_stops_and_the_respawn_resets_it_with_its_zombies_and_lives(){
 		Host.Start("Boss1Android");
 		GameObject player = OnRock(1);
