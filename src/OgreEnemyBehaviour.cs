@@ -142,6 +142,7 @@ public class OgreEnemyBehaviour : MonoBehaviour {
 			isDead = false;
 			returnRoute = false;
 			isDestroyed = true;
+			speedMove += totalDecrease;
 			totalDecrease = 0f;
 			alreadySaw = false;
 			currRoute = 0;
@@ -158,6 +159,7 @@ public class OgreEnemyBehaviour : MonoBehaviour {
 		loadTransforms(this.transform);
 
                 transform.position = startPos;
+		currPos = 0;
                 dirMove = (transform.position - positions[currPos]).normalized;
 		dirMove.y = 0;
                 animation.Play("Ogre_Walk");
@@ -312,7 +314,7 @@ public class OgreEnemyBehaviour : MonoBehaviour {
 								}
 							}
 							Vector3 looktarget = playerTransf.position-myTransf.position;
-							looktarget.y = myTransf.position.y;
+							looktarget.y = 0f;
 							Quaternion rotation = Quaternion.LookRotation(looktarget);
 							myTransf.rotation = Quaternion.Lerp(myTransf.rotation, rotation, Time.deltaTime * (quatRotSpeed+1f));
 							float distCh2 = Vector3.Distance(myTransf.position, playerTransf.position);
@@ -506,7 +508,7 @@ public class OgreEnemyBehaviour : MonoBehaviour {
 		Queue<saveTransformData> queueT = new Queue<saveTransformData>();
 		queueT.Enqueue(new saveTransformData(root.position, root.localRotation, root));
 		root.position = allTransData[totalSaved].position;
-		root.rotation = allTransData[totalSaved].rotation;
+		root.localRotation = allTransData[totalSaved].rotation;
 		totalSaved++;
 		// Detaching the smoke keeps the child order below matching the snapshot, which was taken
 		// without it.

@@ -94,6 +94,18 @@ public class EnemyTests : FreshPrefs {
 	}
 
 	[Fact]
+	public void Ogre_on_a_ledge_turns_level_toward_the_player_it_chases(){
+		// Level6Android with the ogre and its waypoints a unit up.
+		Start("Level6Android", build: () => { Scenes.Build("Level6Android"); GameObject.Find("Ogre").transform.position += Vector3.up; });
+		Transform ogre = GameObject.Find("Ogre").transform;
+		Assert.True(WalkTo(() => ogre.position, 5.5f, 60));
+		Assert.True(Until(() => ogre.animation.IsPlaying("Ogre_Run"), 45));
+		Host.Frames(10);
+		Assert.Equal(0, ogre.forward.y, 3);
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
 	public void Ogre_that_loses_sight_of_the_player_walks_back_to_its_waypoint_along_the_A_star_cells(){
 		Host.Start("Level6Android");
 		Transform ogre = GameObject.Find("Ogre").transform;
@@ -138,6 +150,27 @@ public class EnemyTests : FreshPrefs {
 		GoneThenBack(ogreObj, 60, ob.getDead);
 		Assert.Equal(start, ogre.position);
 		Assert.True(spine.isKinematic);
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void Ogre_punched_while_it_slows_at_its_waypoint_comes_back_at_full_speed(){
+		Host.Start("Level6Android");
+		GameObject ogreObj = GameObject.Find("Ogre");
+		Transform ogre = ogreObj.transform;
+		OgreEnemyBehaviour ob = ogreObj.GetComponent<OgreEnemyBehaviour>();
+		Host.Frames(200);
+		// Behind it on its way back to the waypoint at x 11, punching once it slows there.
+		for(int i = 0; i < 400 && ogre.position.x < 10.55f; i++){
+			Steer(ogre.position - new Vector3(0.75f, 0, 0));
+			Engine.Frame();
+		}
+		Release();
+		Assert.True(ob.speedMove < 0.7f - 0.02f);
+		Host.Hold(KeyCode.LeftControl, 3);
+		Assert.True(ob.getDead());
+		GoneThenBack(ogreObj, 60, ob.getDead);
+		Assert.Equal(0.7f, ob.speedMove, 3);
 		Assert.Empty(Engine.errors);
 	}
 
