@@ -203,8 +203,8 @@ public static partial class Scenes {
 
 	// Level2Android: a skeleton waits behind the player (x -4.5) behind a wall of bricks; the box at x 1.5
 	// starts its chase along its route: through a crate at x -2, a knock-back at x -1 (the falling rock
-	// beside it drops, the camera rail's link from CameraNode1 is cut), then on along x. SkeletonEnemy2 is
-	// the duplicate it would wake at a node named "11".
+	// beside it drops, the camera rail's link from CameraNode1 is cut), then on along x to its last node, a
+	// jump node with nowhere to jump. SkeletonEnemy2 is the duplicate it would wake at a node named "11".
 	public const float level2Trigger = 1.5f, level2Crate = -2;
 
 	static void Level2Android(){
@@ -217,6 +217,7 @@ public static partial class Scenes {
 		FallingRockBehaviour rock = FallingRock(new Vector3(-1, 4, 1.5f), new Vector3(-1, 0.5f, 1.5f));
 		RouteNodeInfo[] route = Route("SkeletonRoute", new Vector3(-3, 0, 0), new Vector3(-1, 0, 0), new Vector3(8, 0, 0), new Vector3(14, 0, 0));
 		route[1].doKnockBack = true;
+		route[3].jumpToNextNode = true;
 		// The rock of the node the skeleton heads for while it is knocked back.
 		route[2].fallingRock = rock.gameObject;
 		GameObject second = Skeleton("SkeletonEnemy2", new Vector3(-12, 0, 0), player, start, Route("SkeletonRoute2", new Vector3(-11, 0, 0))[0].transform.parent.gameObject, camNode);
@@ -260,7 +261,8 @@ public static partial class Scenes {
 
 	// Level8Android: the orc waits behind the player (x -4.5) behind bricks; the box at x 1.5 starts its chase.
 	// From node 1 (x 2) it punches its fire fist at node "18" (x 6): the ground block sinks, the player is made
-	// to jump and the checkpoint moves to CheckPointHack (x 8). Its wind-up slows time (TimeManipulator).
+	// to jump and the checkpoint moves to CheckPointHack (x 8). Its wind-up slows time (TimeManipulator). Node
+	// "18", the route's last, is a jump node with nowhere to jump.
 	public const float level8Hack = 8;
 
 	static void Level8Android(){
@@ -269,6 +271,7 @@ public static partial class Scenes {
 		TriggerBoxController start = TriggerBox("ChaseTrigger", new Vector3(1.5f, 1, 0), new Vector3(1, 2, 2));
 		RouteNodeInfo[] route = Route("OrcRoute", new Vector3(-2, 0, 0), new Vector3(2, 0, 0), new Vector3(6, 0, 0));
 		route[2].name = "18";
+		route[2].jumpToNextNode = true;
 		Obj("CheckPointHack").transform.position = new Vector3(level8Hack, 0, 0);
 		GameObject orc = Obj("Orc");
 		orc.transform.position = new Vector3(-4.5f, 0, 0);

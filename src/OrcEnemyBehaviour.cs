@@ -221,7 +221,7 @@ public class OrcEnemyBehaviour : MonoBehaviour {
 			boomFirePunch.transform.parent = null;
 			boomFirePunch.SetActive(false);
 			// Offsets the burst 2 units from the fist toward the node, plus 0.5 up.
-			boomFirePunch.transform.position += (currentNode.thisNode.transform.position - firePunchOrc.transform.position).normalized*2.0f+new Vector3(0,0.5f,0);
+			boomFirePunch.transform.position = firePunchOrc.transform.position + (currentNode.thisNode.transform.position - firePunchOrc.transform.position).normalized*2.0f+new Vector3(0,0.5f,0);
 		}
 	}
 
@@ -331,12 +331,15 @@ public class OrcEnemyBehaviour : MonoBehaviour {
 							return;
 						}
 					} else {
-						// Jump nodes teleport the orc onto the next node instead of walking.
+						// Jump nodes teleport the orc onto the next node instead of walking. With no
+						// next node the chase ends here, as above.
 						currentNode = FindNode(currentNode.attachedToNode);
 						if (currentNode.thisNode != null) {
 							transform.position = currentNode.thisNode.transform.position;
 						} else {
 							Debug.Log ("Orc route end!");
+							isChasing = false;
+							return;
 						}
 					}
 					

@@ -244,12 +244,14 @@ public class SkeletonEnemyBehaviour : MonoBehaviour {
 						return;
 					}
 				}else{
-					// Here we just jump to the next node
+					// Here we just jump to the next node; with none the route ends here, as above
 					currentNode = FindNode(currentNode.attachedToNode);
 					if(currentNode.thisNode != null){
 						transform.position = currentNode.thisNode.transform.position;
 					}else{
 						Debug.Log("Skeleton route end!");
+						isChasing = false;
+						return;
 					}
 				}
 				// <Script for instanception duplication>

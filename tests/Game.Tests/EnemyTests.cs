@@ -284,6 +284,20 @@ public class EnemyTests : FreshPrefs {
 	}
 
 	[Fact]
+	public void Skeleton_stops_at_its_last_node_a_jump_node_with_nowhere_to_jump(){
+		Host.Start("Level2Android");
+		SkeletonEnemyBehaviour seb = GameObject.Find("SkeletonEnemy").GetComponent<SkeletonEnemyBehaviour>();
+		Transform last = seb.skeletonRoute.transform.GetChild(3);
+		Assert.True(WalkTo(new Vector3(20, 0, 0), 0.5f));
+		Assert.True(seb.isChasing);
+		Assert.True(Until(() => !seb.isChasing, 300));
+		Assert.True((seb.transform.position - last.position).magnitude < 0.25f);
+		Host.Frames(10);
+		Assert.False(Motor().isPlayerDead());
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
 	public void Orc_chase_slows_time_for_its_fire_punch_sinks_the_block_moves_the_checkpoint_then_kills_and_respawns_there(){
 		Host.Start("Level8Android");
 		OrcEnemyBehaviour orc = GameObject.Find("Orc").GetComponent<OrcEnemyBehaviour>();
@@ -298,6 +312,9 @@ public class EnemyTests : FreshPrefs {
 		Assert.False(orc.breakBricks1[0].rigidbody.isKinematic);
 		Assert.True(Until(orc.getIsDoingAnim, 120));
 		Assert.True(orc.animation.IsPlaying("AttackORC"));
+		// The burst waits 2 from the fist towards node "18", half a unit up.
+		Vector3 fist = orc.firePunchOrc.transform.position, node = orc.orcRoute.transform.GetChild(2).position;
+		Assert.True((fist + (node - fist).normalized * 2 + new Vector3(0, 0.5f, 0) - orc.boomFirePunch.transform.position).magnitude < 0.01f);
 		Assert.True(Until(() => Time.timeScale < 0.2f, 60));
 		Assert.True(Until(orc.getIsFirePunch, 400));
 		Assert.True(Until(() => block.position.y < 0, 200));
@@ -316,7 +333,7 @@ public class EnemyTests : FreshPrefs {
 	}
 
 	[Fact]
-	public void Orc_whose_route_has_no_punch_node_stops_at_its_last_node(){
+	public void Orc_whose_route_has_no_punch_node_stops_at_its_last_node_a_jump_node_with_nowhere_to_jump(){
 		Host.Start("Level8Android");
 		OrcEnemyBehaviour orc = GameObject.Find("Orc").GetComponent<OrcEnemyBehaviour>();
 		Transform last = orc.orcRoute.transform.GetChild(2);
