@@ -64,7 +64,7 @@ public class AgentBehaviour : MonoBehaviour {
 		Destroy(collider);
 		
 		Vector3 newRotSpeed = posDie - transform.position;
-		newRotSpeed.y = transform.position.y;
+		newRotSpeed.y = 0;
 		
 		transform.rotation = Quaternion.LookRotation(newRotSpeed);
 		

@@ -87,16 +87,16 @@ public class ArcherStaticBehaviour : MonoBehaviour {
 		{
 			arrowIsShot = true;
 			GameObject sa = CS.queueArrowFromPool(arrowBone.transform.position);
-			audio.Play();
 
 			if(sa == null)
 			{
 				// If the pool has no free arrow, the flag is cleared so the release is tried again
-				// on the next frame.
+				// on the next frame; the sound waits for the arrow.
 				arrowIsShot = false;
 			}
 			else
 			{
+				audio.Play();
 				sa.GetComponent<ShootingArrow>().setSpeed(speedArrow);
 				if(!shootAccurate)
 				{

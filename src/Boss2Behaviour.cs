@@ -303,7 +303,7 @@ public class Boss2Behaviour : MonoBehaviour {
 			case 12:
 				// Walks back at 1.5 units/s and snaps onto the base once within 0.3 units.
 				Vector3 temp2=(transform.position-transform.parent.position).normalized*1.5f;
-				temp.y=0;
+				temp2.y=0;
 				transform.position-=temp2*Time.deltaTime;
 				lookAtMiddle();
 				if(Vector3.Distance(transform.position,transform.parent.position)<0.3f){

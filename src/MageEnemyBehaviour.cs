@@ -186,7 +186,7 @@ public class MageEnemyBehaviour : MonoBehaviour
                 animation.CrossFade("Mage_Walk");
                 pos.Normalize();
                 thisTransform.position += pos * Time.deltaTime * (speed / 3);
-                transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.Inverse(origRot), speedRot * Time.deltaTime);
+                transform.rotation = Quaternion.RotateTowards(transform.rotation, origRot, speedRot * Time.deltaTime);
             }
             else
             {

@@ -30,10 +30,11 @@ public class PirateBehaviour : MonoBehaviour
         animation["Pirate_Attack2"].wrapMode = WrapMode.Once;
         animation["Pirate_Idle"].wrapMode = WrapMode.Loop;
         animation.Play("Pirate_Idle");
-        // y is cleared after normalizing, so a Direction child above or below shortens the throw.
-        // For example (0.6, 0.8, 0) becomes (0.6, 0, 0).
+        // y is cleared and the rest normalized again, so a Direction child above or below keeps the
+        // throw's speed. For example (0.6, 0.8, 0) becomes (1, 0, 0).
         directionThrow = (getChildNum(transform, "Direction").position - transform.position).normalized;
         directionThrow.y = 0;
+        directionThrow.Normalize();
 
         CPC = GameObject.Find("CheckpointManager").GetComponent<CheckpointController>();
 

@@ -255,7 +255,7 @@ public class ShamanEnemy : MonoBehaviour {
 		{
 			if(!modelShaman.animation.IsPlaying("Dance") && !alreadyDancing)
 			{
-				alreadyDancing=false;
+				alreadyDancing=true;
 				modelShaman.animation.CrossFade("Dance",1.5f);
 				modelShaman.animation["Dance"].wrapMode=WrapMode.Once;
 			}

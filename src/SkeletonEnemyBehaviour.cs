@@ -183,7 +183,7 @@ public class SkeletonEnemyBehaviour : MonoBehaviour {
 			// When I'm at the player
 			if(Vector3.Distance(transform.position, player.transform.position) < 0.8f){
 				// kill
-				animation.Play("Attack");
+				animation.Play("Attack1");
 			}else{
 				// walk towards the player
 				Vector3 direction = player.transform.position - transform.position;
