@@ -183,7 +183,7 @@ public class SkeletonEnemyBehaviour : MonoBehaviour {
 			// When I'm at the player
 			if(Vector3.Distance(transform.position, player.transform.position) < 0.8f){
 				// kill
-				animation.Play("Attack");
+				animation.Play("Attack1");
 			}else{
 				// walk towards the player
 				Vector3 direction = player.transform.position - transform.position;
@@ -244,12 +244,14 @@ public class SkeletonEnemyBehaviour : MonoBehaviour {
 						return;
 					}
 				}else{
-					// Here we just jump to the next node
+					// Here we just jump to the next node; with none the route ends here, as above
 					currentNode = FindNode(currentNode.attachedToNode);
 					if(currentNode.thisNode != null){
 						transform.position = currentNode.thisNode.transform.position;
 					}else{
 						Debug.Log("Skeleton route end!");
+						isChasing = false;
+						return;
 					}
 				}
 				// <Script for instanception duplication>
