@@ -248,8 +248,8 @@ public class SandboxCamera : MonoBehaviour {
             // The step is applied only when the predicted distance to planeSelect stays between
             // maxDistZoomIn and maxDistZoomOut; the prediction uses the unscaled step while the
             // applied move is multiplied by deltaTime.
-            if (Vector2.Distance(transform.position - dirToCenter * diffFinger2 / sensitivityZoom, planeSelect.transform.position) > maxDistZoomIn
-                && Vector2.Distance(transform.position - dirToCenter * diffFinger2 / sensitivityZoom, planeSelect.transform.position) < maxDistZoomOut) {
+            if (Vector3.Distance(transform.position - dirToCenter * diffFinger2 / sensitivityZoom, planeSelect.transform.position) > maxDistZoomIn
+                && Vector3.Distance(transform.position - dirToCenter * diffFinger2 / sensitivityZoom, planeSelect.transform.position) < maxDistZoomOut) {
                 transform.position -= dirToCenter * (diffFinger2 / sensitivityZoom) * Time.deltaTime;
             }
 

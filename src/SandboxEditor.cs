@@ -799,7 +799,7 @@ public class SandboxEditor : MonoBehaviour {
 				}
 			}else{
 				for(int i=0;i<listSelects.Count;i++){
-					if(removeableObject != null){
+					if(listSelects[i].selectedObj != null){
 						Destroy(listSelects[i].selectedObj);
 						if(listSelects[i].selectedObj){
 							if(listSelects[i].selectedObj.CompareTag("Player")){

@@ -62,6 +62,19 @@ public class SandboxTests : FreshPrefs {
 		Input.SetTouches();
 	}
 
+	// A touch that begins on one point of the world, moves to another and ends there.
+	static void Drag(Vector3 from, Vector3 to){
+		Vector3 a = Camera.main.WorldToViewportPoint(from), b = Camera.main.WorldToViewportPoint(to);
+		Vector2 start = new Vector2(a.x * Screen.width, a.y * Screen.height), end = new Vector2(b.x * Screen.width, b.y * Screen.height);
+		Input.SetTouches(new Touch(0, start, TouchPhase.Began));
+		Engine.Frame();
+		Input.SetTouches(new Touch(0, end, TouchPhase.Moved));
+		Engine.Frame();
+		Input.SetTouches(new Touch(0, end, TouchPhase.Ended));
+		Engine.Frame();
+		Input.SetTouches();
+	}
+
 	static List<SandboxEditor.generalObject> Records(){
 		List<SandboxEditor.generalObject> records = new List<SandboxEditor.generalObject>();
 		using(FileStream file = File.OpenRead(SavePath)){
@@ -165,6 +178,19 @@ public class SandboxTests : FreshPrefs {
 		Assert.Empty(Engine.errors);
 	}
 
+	// The trash tool's drag from the preview (left on the last crate placed) over a row of crates takes each crate.
+	[Fact]
+	public void Dragging_the_trash_tool_from_the_preview_over_crates_removes_each_one(){
+		OpenEditor();
+		Host.Tap(boxMenu);
+		for(int i = 0; i < 3; i++) Place(noteCrateTool, new Vector3(i * 0.25f + 0.1f, 0, 0.6f));
+		Assert.Equal(3, GameObject.FindGameObjectsWithTag("Crates").Length);
+		Host.Tap(trashTool);
+		Drag(GameObject.Find("planeSelect").transform.position, new Vector3(0.125f, 0.25f, 0.625f));
+		Assert.Empty(GameObject.FindGameObjectsWithTag("Crates"));
+		Assert.Empty(Engine.errors);
+	}
+
 	// A pinch (the fingers' spread changes) moves the camera along its view; a twist orbits it around the preview.
 	[Fact]
 	public void Two_touches_pinch_the_camera_closer_and_twist_it_round_the_preview(){
@@ -179,6 +205,18 @@ public class SandboxTests : FreshPrefs {
 		Gesture(new Vector2(300, 240), new Vector2(500, 240), new Vector2(301.5f, 222.6f), new Vector2(498.5f, 257.4f));
 		Assert.True(Vector3.Angle(forward, cam.forward) > 5);
 		Assert.Equal(before.y, cam.position.y, 3);
+		Assert.Empty(Engine.errors);
+	}
+
+	// The first finger sets the preview 4.9 from the camera, 3.9 of it in depth; the other one's 37 pixels of spread
+	// ask the camera to come to 1.2 from it, still beyond the zoom's limit of 1.
+	[Fact]
+	public void A_pinch_short_of_the_zoom_limit_counted_in_depth_too_brings_the_camera_closer(){
+		OpenEditor();
+		Vector3 before = Camera.main.transform.position;
+		Gesture(new Vector2(400, 240), new Vector2(700, 240), new Vector2(400, 240), new Vector2(737, 240));
+		Vector3 preview = GameObject.Find("planeSelect").transform.position;
+		Assert.True(Vector3.Distance(before, preview) - Vector3.Distance(Camera.main.transform.position, preview) > 0.1f);
 		Assert.Empty(Engine.errors);
 	}
 
