@@ -541,10 +541,10 @@ public class LevelInfoBehaviour : MonoBehaviour
 			this.GUIVinylTime.text = "/";
 			this.GUIVinyl.texture = this.vinylEmpty;
 		}
-		if (SavedGameData.getBoughtItem(1))
+		if (SavedGameData.getBoughtItem(1) || LevelInfoBehaviour.levelScenes[levelNumber].StartsWith("Bonus"))
 		{
-			// Rebuilt only when item 1 is owned. Otherwise the static text from the previous panel
-			// remains.
+			// Rebuilt when item 1 is owned or for a bonus level, whose status line shows it
+			// without item 1. Otherwise the static text from the previous panel remains.
 			LevelInfoBehaviour.VinylText = string.Concat(new string[]
 			{
 				"Vinyl    Times\nBronze  :  ",

@@ -137,8 +137,8 @@ public class LoadingScene : MonoBehaviour{
 
 		// Set before the ad check, so the ad branch below never runs.
 		isShowed = true;
-		// Progress stops at 0.9 while activation is held back, so the bar width peaks near 900
-		// pixels.
+		// Progress stops at 0.9 while activation is held back, so the bar width stays near 900
+		// pixels until loading is done and the bar is drawn full at 1000.
 		AOProgress = AO.progress*1000;
 		if(AO.progress >= 0.9f){
 			isDoneLoading = true;
@@ -151,7 +151,7 @@ public class LoadingScene : MonoBehaviour{
 		}
 		// These won't happen until the level is actually loaded
 		if(isDoneLoading){
-			AOProgress = 1;
+			AOProgress = 1000;
 			if(showAd && !isShowed && AdBuddizBinding.IsReadyToShowAd()){
 				isShowed = true;
 				AdBuddizBinding.ShowAd();

@@ -49,46 +49,49 @@ public class OwnLevelLoader : MonoBehaviour {
 		bf.Binder = new LevelBinder();
 
 		// Records are read until one with type -2; a file without that marker throws at end of
-		// stream and the file is never closed.
-		while(true){
-			SandboxEditor.generalObject s = (SandboxEditor.generalObject)bf.Deserialize(file);
-			if(s.type ==-2){
-				break;
-			}
+		// stream, and the file is closed either way.
+		try{
+			while(true){
+				SandboxEditor.generalObject s = (SandboxEditor.generalObject)bf.Deserialize(file);
+				if(s.type ==-2){
+					break;
+				}
 
-			Quaternion rotation = new Quaternion(s.rotation.x,s.rotation.y,s.rotation.z,s.rotation.w);
-			Vector3 position = new Vector3(s.position.x,s.position.y,s.position.z);
+				Quaternion rotation = new Quaternion(s.rotation.x,s.rotation.y,s.rotation.z,s.rotation.w);
+				Vector3 position = new Vector3(s.position.x,s.position.y,s.position.z);
 
-			switch(s.type){
-				case 1:
-					Instantiate(noteCrateObj,position,rotation);
-					break;
-				case 2:
-					GameObject go = Instantiate(deadCrateObj,position,rotation) as GameObject;
-					go.transform.parent = allDeadCrates.transform;
-					break;
-				case 3:
-					Instantiate(CPCrateObj,position,rotation);
-					break;
-				case 4:
-					Instantiate(metalCrateObj,position,rotation);
-					break;
-				case 5:
-					Instantiate(magicCrateObj,position,rotation);
-					break;
-				case 6:
-					GameObject player = GameObject.FindWithTag("Player");
-					player.transform.position = position;
-					break;
-				case 7:
-					Instantiate(flowerObj,position,rotation);
-					break;
-				default:
-					Debug.LogError("Unknown type!");
-					break;
+				switch(s.type){
+					case 1:
+						Instantiate(noteCrateObj,position,rotation);
+						break;
+					case 2:
+						GameObject go = Instantiate(deadCrateObj,position,rotation) as GameObject;
+						go.transform.parent = allDeadCrates.transform;
+						break;
+					case 3:
+						Instantiate(CPCrateObj,position,rotation);
+						break;
+					case 4:
+						Instantiate(metalCrateObj,position,rotation);
+						break;
+					case 5:
+						Instantiate(magicCrateObj,position,rotation);
+						break;
+					case 6:
+						GameObject player = GameObject.FindWithTag("Player");
+						player.transform.position = position;
+						break;
+					case 7:
+						Instantiate(flowerObj,position,rotation);
+						break;
+					default:
+						Debug.LogError("Unknown type!");
+						break;
+				}
 			}
+		}finally{
+			file.Close();
 		}
-		file.Close();
 	}
 
 	void deleteAllCrates(){

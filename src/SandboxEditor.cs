@@ -1136,19 +1136,21 @@ public class SandboxEditor : MonoBehaviour {
 		
 		BinaryFormatter bF = new BinaryFormatter();
 		
-		for(int i=0;i<allSavedObjects.Count;i++){
-			bF.Serialize(file,allSavedObjects[i]);
+		try{
+			for(int i=0;i<allSavedObjects.Count;i++){
+				bF.Serialize(file,allSavedObjects[i]);
+			}
+		
+			generalObject endLevel = new generalObject();
+		
+			endLevel.type = -2;
+			endLevel.position = new Vector3Own(Vector3.zero);
+			endLevel.rotation = new QuaternionOwn(Quaternion.identity);
+		
+			bF.Serialize(file,endLevel);
+		}finally{
+			file.Close();
 		}
-		
-		generalObject endLevel = new generalObject();
-		
-		endLevel.type = -2;
-		endLevel.position = new Vector3Own(Vector3.zero);
-		endLevel.rotation = new QuaternionOwn(Quaternion.identity);
-		
-		bF.Serialize(file,endLevel);
-		
-		file.Close();
 		Debug.Log("Level saved!");
 	}
 

@@ -395,12 +395,14 @@ public class SavedGameData : MonoBehaviour {
 			
 		} else {
 			
+			Stream stream = null;
+			
 			try {
 			
 				IFormatter formatter = new BinaryFormatter();
 				formatter.Binder = new SaveDataBinder();
 				
-				Stream stream = new FileStream(Application.persistentDataPath + "/" + fileSave, FileMode.Open, FileAccess.Read, FileShare.Read);
+				stream = new FileStream(Application.persistentDataPath + "/" + fileSave, FileMode.Open, FileAccess.Read, FileShare.Read);
 				
 				saveTrebles = ((bool[])formatter.Deserialize(stream));
 				
@@ -428,6 +430,9 @@ public class SavedGameData : MonoBehaviour {
 				
 			} catch(System.Exception) {
 				
+				if(stream != null) {
+					stream.Close();
+				}
 				generateError(1);
 				return false;
 				
@@ -502,29 +507,31 @@ public class SavedGameData : MonoBehaviour {
 		
 		Stream stream = new FileStream(Application.persistentDataPath + "/" + fileSave, FileMode.Create, FileAccess.Write, FileShare.None);
 
-		formatter.Serialize(stream, saveTrebles);
+		try {
+			formatter.Serialize(stream, saveTrebles);
 		
-		formatter.Serialize(stream, saveTreasure1);
-		formatter.Serialize(stream, saveTreasure2);
-		formatter.Serialize(stream, saveTreasure3);
-		formatter.Serialize(stream, saveTreasure4);
-		formatter.Serialize(stream, saveTreasure5);
-		formatter.Serialize(stream, saveTreasure6);
+			formatter.Serialize(stream, saveTreasure1);
+			formatter.Serialize(stream, saveTreasure2);
+			formatter.Serialize(stream, saveTreasure3);
+			formatter.Serialize(stream, saveTreasure4);
+			formatter.Serialize(stream, saveTreasure5);
+			formatter.Serialize(stream, saveTreasure6);
 		
-		formatter.Serialize(stream, saveAmountTreasures);
+			formatter.Serialize(stream, saveAmountTreasures);
 		
-		formatter.Serialize(stream, totalNotesCollected);
+			formatter.Serialize(stream, totalNotesCollected);
 		
-		formatter.Serialize(stream, saveVinylTimes);
-		formatter.Serialize(stream, itemBought);
-		formatter.Serialize(stream, isWorldOpen);
+			formatter.Serialize(stream, saveVinylTimes);
+			formatter.Serialize(stream, itemBought);
+			formatter.Serialize(stream, isWorldOpen);
 		
-		formatter.Serialize(stream, saveSecondsPlayed);		
-		formatter.Serialize(stream, saveTimesDied);
+			formatter.Serialize(stream, saveSecondsPlayed);		
+			formatter.Serialize(stream, saveTimesDied);
 		
-		formatter.Serialize(stream, saveDifficultyCompleted);
-		
-		stream.Close();
+			formatter.Serialize(stream, saveDifficultyCompleted);
+		} finally {
+			stream.Close();
+		}
 	}
 	
 	public static void setVinylTime(int levelNumb, int vinylTime) {

@@ -92,7 +92,7 @@ public class SandboxTests : FreshPrefs {
 		return r;
 	}
 
-	// A fresh file: OwnLevelLoader leaves the one it could not read open.
+	// A fresh file of these records, as the editor writes them.
 	static void WriteLayout(params object[] records){
 		File.Delete(SavePath);
 		using(FileStream file = File.Create(SavePath)){
