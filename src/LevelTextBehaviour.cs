@@ -5,15 +5,15 @@ using UnityEngine;
 /// </summary>
 public class LevelTextBehaviour : MonoBehaviour
 {
-	private Transform playerTrans;
+	private Transform cameraTrans;
 	private void Start()
 	{
-		this.playerTrans = GameObject.FindWithTag("MainCamera").transform;
+		cameraTrans = GameObject.FindWithTag("MainCamera").transform;
 	}
 	private void Update()
 	{
 		// Uses this object's own height so the text turns only around Y and never tilts.
-		Vector3 worldPosition = new Vector3(this.playerTrans.position.x, base.transform.position.y, this.playerTrans.position.z);
-		base.transform.LookAt(worldPosition);
+		Vector3 worldPosition = new Vector3(cameraTrans.position.x, transform.position.y, cameraTrans.position.z);
+		transform.LookAt(worldPosition);
 	}
 }
