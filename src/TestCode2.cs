@@ -13,19 +13,19 @@ public class TestCode2 : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		// Runs every frame: times two empty ten-million-step loops and logs both elapsed times.
-		Stopwatch Stopwatch0 = new Stopwatch();
-		Stopwatch Stopwatch1 = new Stopwatch();
-		Stopwatch0.Start();
+		Stopwatch nonStaticWatch = new Stopwatch();
+		Stopwatch staticWatch = new Stopwatch();
+		nonStaticWatch.Start();
 		for (int i=0;i<10000000;i++) {
 		}
-		Stopwatch0.Stop();
-		Debug.Log("Non-static -> Time elapsed: " + Stopwatch0.Elapsed);
+		nonStaticWatch.Stop();
+		Debug.Log("Non-static -> Time elapsed: " + nonStaticWatch.Elapsed);
 		
-		Stopwatch1.Start();
+		staticWatch.Start();
 		for (int i=0;i<10000000;i++) {
 		}
-		Stopwatch1.Stop();
-		Debug.Log("Static -> Time elapsed: " + Stopwatch1.Elapsed);
+		staticWatch.Stop();
+		Debug.Log("Static -> Time elapsed: " + staticWatch.Elapsed);
 		
 		Debug.Log("---");
 	}
