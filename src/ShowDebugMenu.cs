@@ -27,7 +27,7 @@ public class ShowDebugMenu : MonoBehaviour {
 		
 		player=GameObject.FindWithTag("Player");
 		// Sets the position to (0, 1, 1).
-		transform.position=new Vector3(0+0,1+0,1+0);
+		transform.position=new Vector3(0,1,1);
 	}
 
 	/// <summary>
