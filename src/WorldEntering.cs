@@ -20,7 +20,7 @@ public class WorldEntering : MonoBehaviour {
 		resetText();
 		
 		for (int i = 0; i < textLevels.Length; i++) {
-			textLevels[i].transform.Translate(new Vector3(0f, -1.5f, 0f));
+			textLevels[i].transform.Translate(new Vector3(0f, -moveLength, 0f));
 		}
 	}
 	
