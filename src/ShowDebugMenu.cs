@@ -26,7 +26,6 @@ public class ShowDebugMenu : MonoBehaviour {
 		CS=GameObject.Find("Controller").GetComponent<ControllingStuff>();
 		
 		player=GameObject.FindWithTag("Player");
-		// Sets the position to (0, 1, 1).
 		transform.position=new Vector3(0,1,1);
 	}
 
