@@ -15,8 +15,7 @@ public class ErrorShowing : MonoBehaviour
         GameObject.Find("Message").guiText.text = currentMessage;
         button = GameObject.Find("Button1").guiTexture;
         // Font size is 1/22 of the shorter screen side. For example 720 gives 32.
-        int thisSize = (int)(Mathf.Min(Screen.width, Screen.height) / 22);
-        GameObject.Find("Message").guiText.fontSize = thisSize;
+        GameObject.Find("Message").guiText.fontSize = Mathf.Min(Screen.width, Screen.height) / 22;
 	}
 	
 	void Update ()
