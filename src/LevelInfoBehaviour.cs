@@ -192,13 +192,13 @@ public class LevelInfoBehaviour : MonoBehaviour
 		this.GUITreasuresText.fontSize = (int)(Mathf.Min((float)Screen.width, (float)Screen.height) / 19f);
 		this.GUIVinylTime.fontSize = Mathf.Min(Screen.width, Screen.height) / 23;
 		this.GUIObj = GameObject.Find("GUICamera");
-		int fontSize = (int)(Mathf.Min((float)Screen.width, (float)Screen.height) / 21f);
-		int fontSize2 = (int)(Mathf.Min((float)Screen.width, (float)Screen.height) / 19f);
-		int fontSize3 = (int)(Mathf.Min((float)Screen.width, (float)Screen.height) / 18f);
-		this.GUITreasuresAmount.fontSize = fontSize;
-		this.GUILevelName.fontSize = fontSize2;
-		this.GUIPlayText.fontSize = fontSize3;
-		this.GUIBackText.fontSize = fontSize3;
+		int amountFontSize = (int)(Mathf.Min((float)Screen.width, (float)Screen.height) / 21f);
+		int nameFontSize = (int)(Mathf.Min((float)Screen.width, (float)Screen.height) / 19f);
+		int buttonFontSize = (int)(Mathf.Min((float)Screen.width, (float)Screen.height) / 18f);
+		this.GUITreasuresAmount.fontSize = amountFontSize;
+		this.GUILevelName.fontSize = nameFontSize;
+		this.GUIPlayText.fontSize = buttonFontSize;
+		this.GUIBackText.fontSize = buttonFontSize;
 		this.GUIInfoText.fontSize = Mathf.Min(Screen.width, Screen.height) / 22;
 		this.GUIClefOrigPos = this.GUIClef.transform.position;
 		this.GUIClefTextOrigPos = this.GUIClefText.transform.position;
@@ -224,13 +224,13 @@ public class LevelInfoBehaviour : MonoBehaviour
 		for (int i = 0; i < Input.touchCount; i++)
 		{
 			Touch touch = Input.GetTouch(i);
-			Vector2 vector = new Vector2(touch.position.x, touch.position.y);
+			Vector2 touchPos = new Vector2(touch.position.x, touch.position.y);
 			// GUITexture transforms are in viewport units (0..1), so the centre and scale are
 			// converted to a pixel rect that matches touch coordinates.
-			Vector2 a = new Vector2((float)Screen.width * this.GUIPlay.transform.localScale.x, (float)Screen.height * this.GUIPlay.transform.localScale.y);
-			Rect position = new Rect(this.GUIPlay.transform.localPosition.x * (float)Screen.width - a.x / 2f, this.GUIPlay.transform.localPosition.y * (float)Screen.height - a.y / 2f, a.x, a.y);
-			a = new Vector2((float)Screen.width * this.GUIBack.transform.localScale.x, (float)Screen.height * this.GUIBack.transform.localScale.y);
-			Rect position2 = new Rect(this.GUIBack.transform.localPosition.x * (float)Screen.width - a.x / 2f, this.GUIBack.transform.localPosition.y * (float)Screen.height - a.y / 2f, a.x, a.y);
+			Vector2 size = new Vector2((float)Screen.width * this.GUIPlay.transform.localScale.x, (float)Screen.height * this.GUIPlay.transform.localScale.y);
+			Rect playRect = new Rect(this.GUIPlay.transform.localPosition.x * (float)Screen.width - size.x / 2f, this.GUIPlay.transform.localPosition.y * (float)Screen.height - size.y / 2f, size.x, size.y);
+			size = new Vector2((float)Screen.width * this.GUIBack.transform.localScale.x, (float)Screen.height * this.GUIBack.transform.localScale.y);
+			Rect backRect = new Rect(this.GUIBack.transform.localPosition.x * (float)Screen.width - size.x / 2f, this.GUIBack.transform.localPosition.y * (float)Screen.height - size.y / 2f, size.x, size.y);
 			TouchPhase phase = touch.phase;
 			if (phase == TouchPhase.Began)
 			{
@@ -239,20 +239,20 @@ public class LevelInfoBehaviour : MonoBehaviour
 				this.hadBegan = true;
 				if (LevelInfoBehaviour.isShown)
 				{
-					if (position2.Contains(vector))
+					if (backRect.Contains(touchPos))
 					{
 						// Shrinks the button from 0.2 to 0.17 while it is held down. It is
 						// restored on release.
 						this.GUIBack.transform.localScale = new Vector3(0.17f, 0.17f, this.GUIBack.transform.localScale.z);
 					}
-					if (position.Contains(vector))
+					if (playRect.Contains(touchPos))
 					{
 						this.GUIPlay.transform.localScale = new Vector3(0.17f, 0.17f, this.GUIPlay.transform.localScale.z);
 					}
 					// The clef tile can be selected on normal levels only. Boss levels have only
 					// the clef and bonus levels have only the vinyl, so there is nothing to
 					// switch.
-					if (this.GUIClef.HitTest(vector) && !LevelInfoBehaviour.levelScenes[this.currentLevelNumber].StartsWith("Boss") && !LevelInfoBehaviour.levelScenes[this.currentLevelNumber].StartsWith("Bonus"))
+					if (this.GUIClef.HitTest(touchPos) && !LevelInfoBehaviour.levelScenes[this.currentLevelNumber].StartsWith("Boss") && !LevelInfoBehaviour.levelScenes[this.currentLevelNumber].StartsWith("Bonus"))
 					{
 						this.GUIBorderSelect.transform.position = new Vector3(0.26f, 0.55f, 0.1f);
 						this.GUIVinylTime.text = LevelInfoBehaviour.clefText;
@@ -264,7 +264,7 @@ public class LevelInfoBehaviour : MonoBehaviour
 					}
 					// The vinyl tile needs the level completed and bought item 1. Tapping it
 					// without a completion plays the wrong-click sound.
-					if (this.GUIVinyl.HitTest(vector) && SavedGameData.hasCompletedLevel(this.currentLevelNumber) && SavedGameData.getBoughtItem(1) && !LevelInfoBehaviour.levelScenes[this.currentLevelNumber].StartsWith("Boss"))
+					if (this.GUIVinyl.HitTest(touchPos) && SavedGameData.hasCompletedLevel(this.currentLevelNumber) && SavedGameData.getBoughtItem(1) && !LevelInfoBehaviour.levelScenes[this.currentLevelNumber].StartsWith("Boss"))
 					{
 						this.GUIBorderSelect.transform.position = new Vector3(0.5f, 0.55f, 0.1f);
 						this.GUIVinylTime.text = LevelInfoBehaviour.VinylText;
@@ -274,7 +274,7 @@ public class LevelInfoBehaviour : MonoBehaviour
 						}
 						this.gm = 2;
 					}
-					else if (this.GUIVinyl.HitTest(vector) && SavedGameData.getBoughtItem(1) && !LevelInfoBehaviour.levelScenes[this.currentLevelNumber].StartsWith("Boss"))
+					else if (this.GUIVinyl.HitTest(touchPos) && SavedGameData.getBoughtItem(1) && !LevelInfoBehaviour.levelScenes[this.currentLevelNumber].StartsWith("Boss"))
 					{
 						this.wrongClick.Play();
 					}
@@ -287,14 +287,14 @@ public class LevelInfoBehaviour : MonoBehaviour
 				if (LevelInfoBehaviour.isShown && this.hadBegan)
 				{
 					this.hadBegan = false;
-					if (LevelInfoBehaviour.isShown && position2.Contains(vector))
+					if (LevelInfoBehaviour.isShown && backRect.Contains(touchPos))
 					{
 						this.exitScreen();
 						this.normalClick.audio.Play();
 					}
 					// Play is refused while the info text is showing, because that text only
 					// appears when the boss is still locked.
-					if (LevelInfoBehaviour.isShown && position.Contains(vector) && !this.GUIInfoText.enabled)
+					if (LevelInfoBehaviour.isShown && playRect.Contains(touchPos) && !this.GUIInfoText.enabled)
 					{
 						// The panel is cleared before loading so that further taps in this frame
 						// do nothing.
@@ -317,29 +317,29 @@ public class LevelInfoBehaviour : MonoBehaviour
 			return "/";
 		}
 		LevelInfoBehaviour.sb.Length = 0;
-		int num = tm / 600;
-		int num2 = (tm - num * 600) / 10;
-		int num3 = tm - num * 600 - num2 * 10;
-		if (num == 0)
+		int minutes = tm / 600;
+		int seconds = (tm - minutes * 600) / 10;
+		int tenths = tm - minutes * 600 - seconds * 10;
+		if (minutes == 0)
 		{
 			LevelInfoBehaviour.sb.Append("00");
 		}
-		else if (num == 1)
+		else if (minutes == 1)
 		{
 			LevelInfoBehaviour.sb.Append("01");
 		}
-		else if (num == 2)
+		else if (minutes == 2)
 		{
 			LevelInfoBehaviour.sb.Append("02");
 		}
 		else
 		{
-			LevelInfoBehaviour.sb.Append(num.ToString("D2"));
+			LevelInfoBehaviour.sb.Append(minutes.ToString("D2"));
 		}
 		LevelInfoBehaviour.sb.Append(":");
-		LevelInfoBehaviour.sb.Append(num2.ToString("D2"));
+		LevelInfoBehaviour.sb.Append(seconds.ToString("D2"));
 		LevelInfoBehaviour.sb.Append(":");
-		switch (num3)
+		switch (tenths)
 		{
 		case 0:
 			LevelInfoBehaviour.sb.Append("00");
@@ -372,7 +372,7 @@ public class LevelInfoBehaviour : MonoBehaviour
 			LevelInfoBehaviour.sb.Append("90");
 			break;
 		default:
-			LevelInfoBehaviour.sb.Append(num3.ToString("D2"));
+			LevelInfoBehaviour.sb.Append(tenths.ToString("D2"));
 			break;
 		}
 		return LevelInfoBehaviour.sb.ToString();
@@ -387,14 +387,14 @@ public class LevelInfoBehaviour : MonoBehaviour
 			return "/";
 		}
 		LevelInfoBehaviour.sb.Length = 0;
-		int num = tm / 3600;
-		int num2 = (tm - num * 3600) / 60;
-		int value = tm - num * 3600 - num2 * 60;
-		LevelInfoBehaviour.sb.Append(num.ToString("D2"));
+		int hours = tm / 3600;
+		int minutes = (tm - hours * 3600) / 60;
+		int seconds = tm - hours * 3600 - minutes * 60;
+		LevelInfoBehaviour.sb.Append(hours.ToString("D2"));
 		LevelInfoBehaviour.sb.Append(":");
-		LevelInfoBehaviour.sb.Append(num2.ToString("D2"));
+		LevelInfoBehaviour.sb.Append(minutes.ToString("D2"));
 		LevelInfoBehaviour.sb.Append(":");
-		LevelInfoBehaviour.sb.Append(value.ToString("D2"));
+		LevelInfoBehaviour.sb.Append(seconds.ToString("D2"));
 		return LevelInfoBehaviour.sb.ToString();
 	}
 	/// <summary>
@@ -521,16 +521,16 @@ public class LevelInfoBehaviour : MonoBehaviour
 		{
 			this.GUIClef.texture = this.clefEmpty;
 		}
-		char c = LevelInfoBehaviour.getVinylRating(SavedGameData.getVinylTime(levelNumber), levelNumber);
-		if (c == 'B')
+		char rating = LevelInfoBehaviour.getVinylRating(SavedGameData.getVinylTime(levelNumber), levelNumber);
+		if (rating == 'B')
 		{
 			this.GUIVinyl.texture = this.vinylCompletedBronze;
 		}
-		else if (c == 'G')
+		else if (rating == 'G')
 		{
 			this.GUIVinyl.texture = this.vinylCompletedGold;
 		}
-		else if (c == 'D')
+		else if (rating == 'D')
 		{
 			this.GUIVinyl.texture = this.vinylCompletedDeveloper;
 		}
