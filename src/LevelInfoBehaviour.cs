@@ -187,14 +187,14 @@ public class LevelInfoBehaviour : MonoBehaviour
 		this.GUITreasuresText = GameObject.Find(base.gameObject.name + "/TreasureTitle").guiText;
 		// Font sizes scale with the shorter screen side. For example, on 1280x720 the divisor 19
 		// gives 720/19 = 37.
-		this.GUIVinylText.fontSize = (int)(Mathf.Min((float)Screen.width, (float)Screen.height) / 19f);
-		this.GUIClefText.fontSize = (int)(Mathf.Min((float)Screen.width, (float)Screen.height) / 19f);
-		this.GUITreasuresText.fontSize = (int)(Mathf.Min((float)Screen.width, (float)Screen.height) / 19f);
+		this.GUIVinylText.fontSize = (int)(Mathf.Min(Screen.width, Screen.height) / 19f);
+		this.GUIClefText.fontSize = (int)(Mathf.Min(Screen.width, Screen.height) / 19f);
+		this.GUITreasuresText.fontSize = (int)(Mathf.Min(Screen.width, Screen.height) / 19f);
 		this.GUIVinylTime.fontSize = Mathf.Min(Screen.width, Screen.height) / 23;
 		this.GUIObj = GameObject.Find("GUICamera");
-		int amountFontSize = (int)(Mathf.Min((float)Screen.width, (float)Screen.height) / 21f);
-		int nameFontSize = (int)(Mathf.Min((float)Screen.width, (float)Screen.height) / 19f);
-		int buttonFontSize = (int)(Mathf.Min((float)Screen.width, (float)Screen.height) / 18f);
+		int amountFontSize = (int)(Mathf.Min(Screen.width, Screen.height) / 21f);
+		int nameFontSize = (int)(Mathf.Min(Screen.width, Screen.height) / 19f);
+		int buttonFontSize = (int)(Mathf.Min(Screen.width, Screen.height) / 18f);
 		this.GUITreasuresAmount.fontSize = amountFontSize;
 		this.GUILevelName.fontSize = nameFontSize;
 		this.GUIPlayText.fontSize = buttonFontSize;
@@ -227,10 +227,10 @@ public class LevelInfoBehaviour : MonoBehaviour
 			Vector2 touchPos = new Vector2(touch.position.x, touch.position.y);
 			// GUITexture transforms are in viewport units (0..1), so the centre and scale are
 			// converted to a pixel rect that matches touch coordinates.
-			Vector2 size = new Vector2((float)Screen.width * this.GUIPlay.transform.localScale.x, (float)Screen.height * this.GUIPlay.transform.localScale.y);
-			Rect playRect = new Rect(this.GUIPlay.transform.localPosition.x * (float)Screen.width - size.x / 2f, this.GUIPlay.transform.localPosition.y * (float)Screen.height - size.y / 2f, size.x, size.y);
-			size = new Vector2((float)Screen.width * this.GUIBack.transform.localScale.x, (float)Screen.height * this.GUIBack.transform.localScale.y);
-			Rect backRect = new Rect(this.GUIBack.transform.localPosition.x * (float)Screen.width - size.x / 2f, this.GUIBack.transform.localPosition.y * (float)Screen.height - size.y / 2f, size.x, size.y);
+			Vector2 size = new Vector2(Screen.width * this.GUIPlay.transform.localScale.x, Screen.height * this.GUIPlay.transform.localScale.y);
+			Rect playRect = new Rect(this.GUIPlay.transform.localPosition.x * Screen.width - size.x / 2f, this.GUIPlay.transform.localPosition.y * Screen.height - size.y / 2f, size.x, size.y);
+			size = new Vector2(Screen.width * this.GUIBack.transform.localScale.x, Screen.height * this.GUIBack.transform.localScale.y);
+			Rect backRect = new Rect(this.GUIBack.transform.localPosition.x * Screen.width - size.x / 2f, this.GUIBack.transform.localPosition.y * Screen.height - size.y / 2f, size.x, size.y);
 			TouchPhase phase = touch.phase;
 			if (phase == TouchPhase.Began)
 			{
