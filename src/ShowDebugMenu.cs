@@ -26,8 +26,7 @@ public class ShowDebugMenu : MonoBehaviour {
 		CS=GameObject.Find("Controller").GetComponent<ControllingStuff>();
 		
 		player=GameObject.FindWithTag("Player");
-		// Sets the position to (0, 1, 1).
-		transform.position=new Vector3(0+0,1+0,1+0);
+		transform.position=new Vector3(0,1,1);
 	}
 
 	/// <summary>
