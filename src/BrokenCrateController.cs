@@ -124,7 +124,7 @@ public class BrokenCrateController : MonoBehaviour {
 			case 1:
 			randomCountDestroy = Random.Range(1.4f, 2f);
 				break;
-			case +2:
+			case 2:
 			randomCountDestroy = Random.Range(1.2f, 1.8f);
 				break;
 			default:
