@@ -262,23 +262,23 @@ public class BrokenCrateController : MonoBehaviour {
 		MRVA.AddExplosionForce(power, pos+offVec1-offVec2, radius, 0f, ForceMode.Impulse);
 		MRVB.AddExplosionForce(power, pos+offVec1, radius, 0f, ForceMode.Impulse);
 		
-		float tii, tia, tiaa, taa;
-		tia = Random.value*torqueForce;
-		tii = Random.value*torqueForce;
-		tiaa = Random.value;
-		taa = Random.value;
+		float torqueA, torqueB, factorA, factorB;
+		torqueB = Random.value*torqueForce;
+		torqueA = Random.value*torqueForce;
+		factorA = Random.value;
+		factorB = Random.value;
 		
-		RVB.AddTorque( new Vector3(tiaa*torqueForce,tii,0), ForceMode.Impulse);
-		TVA.AddTorque( new Vector3(0,tiaa*torqueForce,0), ForceMode.Impulse);
-		TVB.AddTorque( new Vector3(0,tia,0), ForceMode.Impulse);
+		RVB.AddTorque( new Vector3(factorA*torqueForce,torqueA,0), ForceMode.Impulse);
+		TVA.AddTorque( new Vector3(0,factorA*torqueForce,0), ForceMode.Impulse);
+		TVB.AddTorque( new Vector3(0,torqueB,0), ForceMode.Impulse);
 		
-		BVA.AddTorque( new Vector3(0,tia,tiaa*torqueForce), ForceMode.Impulse);
-		BVB.AddTorque( new Vector3(0,tii,taa*torqueForce), ForceMode.Impulse);
+		BVA.AddTorque( new Vector3(0,torqueB,factorA*torqueForce), ForceMode.Impulse);
+		BVB.AddTorque( new Vector3(0,torqueA,factorB*torqueForce), ForceMode.Impulse);
 		
-		LVA.AddTorque( new Vector3(tiaa*torqueForce, tia, 0), ForceMode.Impulse);
-		LVB.AddTorque( new Vector3(tia,taa*torqueForce, 0), ForceMode.Impulse);
+		LVA.AddTorque( new Vector3(factorA*torqueForce, torqueB, 0), ForceMode.Impulse);
+		LVB.AddTorque( new Vector3(torqueB,factorB*torqueForce, 0), ForceMode.Impulse);
 		
-		RVA.AddTorque( new Vector3(0,taa*torqueForce,Random.value*torqueForce), ForceMode.Impulse);
+		RVA.AddTorque( new Vector3(0,factorB*torqueForce,Random.value*torqueForce), ForceMode.Impulse);
 		
 		if(useCratePool){
 			SC.breakingCrateSound(objectType);
