@@ -55,7 +55,7 @@ public class CheckpointTextAnimation : MonoBehaviour {
 				if(renderer.sharedMaterial.color.a <= 0f) {
 					// The original color is restored before hiding so the next startAnimation
 					// starts fully opaque.
-					renderer.sharedMaterial.color = new Color(origColor.r, origColor.g, origColor.b, origColor.a);;
+					renderer.sharedMaterial.color = new Color(origColor.r, origColor.g, origColor.b, origColor.a);
 					fadingOut = false;
 					animationStarted = false;
 					gameObject.SetActive(false);
