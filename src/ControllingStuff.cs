@@ -944,8 +944,7 @@ public class ControllingStuff : MonoBehaviour {
 				GameObject PDCtoPush = poolPDC [i];
 				PDCtoPush.SetActive (true);
 				PDCtoPush.particleSystem.Play ();
-				Vector3 tempPos = waitForPoolPDC [currWaitForPoolPDCCount];
-				PDCtoPush.transform.position = tempPos;
+				PDCtoPush.transform.position = waitForPoolPDC [currWaitForPoolPDCCount];
 			}
 		}
 		if (currWaitForPoolPDCCount != 0) {
