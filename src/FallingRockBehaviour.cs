@@ -11,7 +11,7 @@ public class FallingRockBehaviour : MonoBehaviour {
 	/// and is hidden once read.
 	/// </summary>
 	void Start () {
-		endPoint = transform.GetChild(1).gameObject.transform.position;
+		endPoint = transform.GetChild(1).position;
 		rockMesh = transform.GetChild(0).gameObject;
 		transform.GetChild(1).gameObject.SetActive(false);
 	}
@@ -51,7 +51,7 @@ public class FallingRockBehaviour : MonoBehaviour {
 	}
 	
 	public void setPosition(Vector3 pos){
-		transform.GetChild(0).transform.position = pos;
+		transform.GetChild(0).position = pos;
 	}
 	
 	public void setKinematic(bool set){
