@@ -94,14 +94,14 @@ public class SlightMove : MonoBehaviour {
 		// 22.
 		int sizeText = (int)(Mathf.Min(Screen.width, Screen.height) / 24.4f);
 		int demoText = (int)(Mathf.Min(Screen.width, Screen.height) / 36.0f);
-		GameObject.Find("DemoText").guiText.fontSize = (int)demoText;
+		GameObject.Find("DemoText").guiText.fontSize = demoText;
 		GameObject.Find("DemoText").guiText.text = "Developed by ZenreZa Entertainment (v1.0.2)";
-		button1Text.fontSize = (int)sizeText;
-		button2Text.fontSize = (int)sizeText;
-		button3Text.fontSize = (int)sizeText;
-		button4Text.fontSize = (int)sizeText;
-		button5Text.fontSize = (int)sizeText;
-		button6Text.fontSize = (int)sizeText;
+		button1Text.fontSize = sizeText;
+		button2Text.fontSize = sizeText;
+		button3Text.fontSize = sizeText;
+		button4Text.fontSize = sizeText;
+		button5Text.fontSize = sizeText;
+		button6Text.fontSize = sizeText;
 		window = GameObject.Find("Window").guiTexture;
 		window.enabled = false;
 		SavedGameData.checkForDemoFile();
@@ -154,24 +154,24 @@ public class SlightMove : MonoBehaviour {
 		int secondSize = (int)(Mathf.Min(Screen.width, Screen.height) / 24.4f);
 		int thirdSize	= (int)(Mathf.Min(Screen.width, Screen.height) / 28.9f);
 		int fourthSize	= (int)(Mathf.Min(Screen.width, Screen.height) / 32.0f);
-		analytics.fontSize = (int)secondSize;
-		pauseText.fontSize = (int)secondSize;
-		resetSettings.fontSize = (int)secondSize;
-		screenText.fontSize = (int)secondSize;
-		tickTxtDisable.fontSize = (int)secondSize;
-		tickTxtEnable.fontSize = (int)secondSize;
-		tickTxtHide.fontSize = (int)secondSize;
-		tickTxtShow.fontSize = (int)secondSize;
-		tickTxtLeft.fontSize = (int)secondSize;
-		tickTxtRight.fontSize = (int)secondSize;
+		analytics.fontSize = secondSize;
+		pauseText.fontSize = secondSize;
+		resetSettings.fontSize = secondSize;
+		screenText.fontSize = secondSize;
+		tickTxtDisable.fontSize = secondSize;
+		tickTxtEnable.fontSize = secondSize;
+		tickTxtHide.fontSize = secondSize;
+		tickTxtShow.fontSize = secondSize;
+		tickTxtLeft.fontSize = secondSize;
+		tickTxtRight.fontSize = secondSize;
 		
-		backText.fontSize = (int)thirdSize;
+		backText.fontSize = thirdSize;
 		
-		resetText.fontSize = (int)fourthSize;
+		resetText.fontSize = fourthSize;
 		
-		confirmYesText.fontSize = (int)secondSize;
-		confirmNoText.fontSize = (int)secondSize;
-		questionText.fontSize = (int)secondSize;
+		confirmYesText.fontSize = secondSize;
+		confirmNoText.fontSize = secondSize;
+		questionText.fontSize = secondSize;
 		
 		// Everything starts hidden, and Update reveals it once the logo animation ends. The logo
 		// starts at height 0.5 and rises to 0.767.
