@@ -11,10 +11,10 @@ public struct AnalyticsData {
 	public int value1;
 	public int value2;
 	
-	public AnalyticsData(int a, int b, int c) {
-		this.indexType = a;
-		this.value1 = b;
-		this.value2 = c;
+	public AnalyticsData(int indexType, int value1, int value2) {
+		this.indexType = indexType;
+		this.value1 = value1;
+		this.value2 = value2;
 	}
 }
 
