@@ -423,8 +423,8 @@ public class SandboxEditor : MonoBehaviour {
 	/// knob under the finger.
 	/// </summary>
 	Vector2 subtractRect(Vector2 vect,Rect rect){
-		Vector2 rectt = new Vector2(rect.x + rect.width/2,rect.y + rect.height/2);
-		return rectt- vect;
+		Vector2 rectCenter = new Vector2(rect.x + rect.width/2,rect.y + rect.height/2);
+		return rectCenter- vect;
 	}
 
 	/// <summary>
