@@ -149,8 +149,7 @@ public class PunchingHit : MonoBehaviour {
 		hitMageEnemyParticle.particleSystem.Play(true);
 		hitMageEnemyParticle.transform.position=impactPoint;
 
-		AudioSource temp=punchesSound;
-		temp.transform.position=impactPoint;
+		punchesSound.transform.position=impactPoint;
 
 		// The third part from 1.22 plays to the end of the clip, so stopPunchTime is cleared.
 		if(Random.value>0.66f) {
@@ -179,15 +178,13 @@ public class PunchingHit : MonoBehaviour {
 			OgrePunch1.transform.position=impactPoint;
 			OgrePunch1.Play();
 		} else if(Random.value>0.66f) {
-			AudioSource temp=punchesSound;
-			temp.transform.position=impactPoint;
+			punchesSound.transform.position=impactPoint;
 
 			punchesSound.time=0;
 			stopPunchTime=0.6f;
 			punchesSound.Play();
 		} else {
-			AudioSource temp=punchesSound;
-			temp.transform.position=impactPoint;
+			punchesSound.transform.position=impactPoint;
 
 			punchesSound.time=1.22f;
 			stopPunchTime=-1;
@@ -534,9 +531,8 @@ public class PunchingHit : MonoBehaviour {
 
 		COS.queueNoteCrateFromPool(pos,rot,addStuff,transform.position-new Vector3(0,1,0),20,force);
 
-		GameObject bCG=breakColl.gameObject;
 		// The second argument to CPC.DestroyObject differs for each crate type (0 to 6).
-		CPC.DestroyObject(bCG,0);
+		CPC.DestroyObject(breakColl.gameObject,0);
 
 		breakColl.enabled=false;
 	}
@@ -547,8 +543,7 @@ public class PunchingHit : MonoBehaviour {
 
 		COS.queueCPCrateFromPool(breakColl.transform.position,breakColl.transform.rotation,transform.position-new Vector3(0,1,0),20,force);
 
-		GameObject bCG=breakColl.gameObject;
-		CPC.DestroyObject(bCG,2);
+		CPC.DestroyObject(breakColl.gameObject,2);
 
 		breakColl.enabled=false;
 	}
