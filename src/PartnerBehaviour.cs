@@ -46,7 +46,7 @@ public class PartnerBehaviour : MonoBehaviour {
 		// step of (0.6,0.8,0).
 		movingVect = (dest-start).normalized*speedGo;
 		startTraject = true;
-		((ParticleSystem)getChildNum(transform,"BombExplosion").particleSystem).Stop();
+		getChildNum(transform,"BombExplosion").particleSystem.Stop();
 
 	}
 	// Update is called once per frame
