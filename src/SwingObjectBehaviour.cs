@@ -59,8 +59,7 @@ public class SwingObjectBehaviour : MonoBehaviour {
 		
 		RaycastHit info;
 		Physics.Raycast(shadowPos1.transform.position, Vector3.down, out info, 10f, 256);
-		Vector3 wallRayHitPos = info.point;
 		
-		fakeShadow.transform.position = wallRayHitPos + new Vector3(0f, 0.1f, 0f);
+		fakeShadow.transform.position = info.point + new Vector3(0f, 0.1f, 0f);
 	}
 }
