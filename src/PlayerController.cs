@@ -10,10 +10,10 @@ public class PlayerController : MonoBehaviour {
 	}
 
 	void Update () {
-		float horVerAxis = Input.GetAxis("Vertical");
+		float vertAxis = Input.GetAxis("Vertical");
 		float horizAxis = Input.GetAxis("Horizontal");
 		
-		Vector3 movement = new Vector3(horizAxis, 0, horVerAxis);
+		Vector3 movement = new Vector3(horizAxis, 0, vertAxis);
 		if(movement != Vector3.zero){
 			// Rotating the input by the camera's yaw makes "up" move away from the camera.
 			float camAxis = m_mainCamera.transform.localEulerAngles.y;
