@@ -17,7 +17,7 @@ public class VinylMode : MonoBehaviour {
 	private GameObject NOButton;
 	private GameObject YesText;
 	private GameObject NoText;
-	private float a = 1.0f;
+	private float goAlpha = 1.0f;
 	
 	public Boolean useOriginal = false;
 	public float pitchSong = 1.0f;
@@ -129,7 +129,7 @@ public class VinylMode : MonoBehaviour {
 		if (lavas != null)
 			lavas.GetComponent<LavaPlatformsBehaviour>().isVinylMode();
 		
-		a = 1.0f;
+		goAlpha = 1.0f;
 	}
 	
 	/// <summary>
@@ -138,7 +138,7 @@ public class VinylMode : MonoBehaviour {
 	/// the question hides it.
 	/// </summary>
 	void resetObjectState() {
-		a = 1.0f;
+		goAlpha = 1.0f;
 		timer.SetActive(true);
 		timer.guiText.enabled = false;
 		countDown.guiText.text = "3";
@@ -279,23 +279,23 @@ public class VinylMode : MonoBehaviour {
 			countDown.guiText.text = "1";
 		
 		if (allTime > 3.0f) {
-			// a only drops below 1.0 further down, so this runs once, on the first frame past 3 s.
-			if (a == 1.0f) {
+			// goAlpha only drops below 1.0 further down, so this runs once, on the first frame past 3 s.
+			if (goAlpha == 1.0f) {
 				timer.guiText.enabled = true;
 				CM.setMagicMode(true, useOriginal, pitchSong);
 				CM.setMagicModeTime(9.999999e+006f);
 			}
 			
 			countDown.guiText.text = "Go!";
-			countDown.guiText.color = new Color(countDown.guiText.color.r, countDown.guiText.color.g, countDown.guiText.color.b, a);
+			countDown.guiText.color = new Color(countDown.guiText.color.r, countDown.guiText.color.g, countDown.guiText.color.b, goAlpha);
 			// "Go!" fades out over about one second. After that, countdown processing stops until
 			// reset.
-			a = a - Time.deltaTime;
+			goAlpha = goAlpha - Time.deltaTime;
 			
 			startTime = true;
 			CM.canControl = true;
 			
-			if (a <= 0.0f) {
+			if (goAlpha <= 0.0f) {
 				stopCounting = true;
 				countDown.SetActive(false);
 			}
