@@ -283,7 +283,7 @@ public class VinylMode : MonoBehaviour {
 			if (goAlpha == 1.0f) {
 				timer.guiText.enabled = true;
 				CM.setMagicMode(true, useOriginal, pitchSong);
-				CM.setMagicModeTime(9.999999e+006f);
+				CM.setMagicModeTime(9999999f);
 			}
 			
 			countDown.guiText.text = "Go!";
