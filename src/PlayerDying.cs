@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// Plays the death animation once per death, choosing extra effects and the death timer from the
@@ -12,8 +11,6 @@ public class PlayerDying : MonoBehaviour {
 	private GameObject player;
 
 	private bool alreadyDone=false;
-
-	private static Dictionary<string,int> ad;
 
     private void Start() {
 		CM=GameObject.FindWithTag("Player").GetComponent<CharacterMotor>();
