@@ -36,9 +36,9 @@ public class PlayerShadow : MonoBehaviour {
 
     	if(Physics.Raycast(p1,d1,out hit,5,LM)) {
     		// something hit
+    		// Raised 0.02 above the hit point to keep the shadow from z-fighting with the ground.
     		transform.position=new Vector3(transform.position.x,(hit.point+new Vector3(0,0.02f,0)).y,transform.position.z);
 
-    		// Raised 0.02 above the hit point to keep the shadow from z-fighting with the ground.
     		float diffHeight=Mathf.Abs(transform.position.y-player.transform.position.y);
 
     		// add some manual mip-mapping
