@@ -40,10 +40,10 @@ public class AgentBehaviour : MonoBehaviour {
 		}
 		
 		if(Vector3.Distance(player.transform.position, transform.position) < minDist) {
-			Vector3 newRotSpeed = player.transform.position - transform.position;
-			newRotSpeed.y = 0f;
+			Vector3 lookDir = player.transform.position - transform.position;
+			lookDir.y = 0f;
 			
-			transform.rotation = Quaternion.LookRotation(newRotSpeed);
+			transform.rotation = Quaternion.LookRotation(lookDir);
 			
 			if(Vector3.Distance(player.transform.position, transform.position) < minSecondDist) {
 				animation.CrossFade("AgentCombat");
@@ -63,10 +63,10 @@ public class AgentBehaviour : MonoBehaviour {
 		
 		Destroy(collider);
 		
-		Vector3 newRotSpeed = posDie - transform.position;
-		newRotSpeed.y = 0;
+		Vector3 lookDir = posDie - transform.position;
+		lookDir.y = 0;
 		
-		transform.rotation = Quaternion.LookRotation(newRotSpeed);
+		transform.rotation = Quaternion.LookRotation(lookDir);
 		
 		transform.GetChild(1).rigidbody.AddExplosionForce(40000f, posDie, 20f);
 		
