@@ -409,7 +409,7 @@ public class Boss1Behaviour : MonoBehaviour {
 		// Any hit other than the third starts the knock-up sequence at state 12. The player's
 		// motor stays disabled until state 14 puts them down.
 		timesHit++;
-		if(timesHit >= 3){
+		if(timesHit >= lives){
 			animation.Play("die");
 			currentState = 15;
 			collider.isTrigger = false;
