@@ -260,9 +260,9 @@ public class OgreEnemyBehaviour : MonoBehaviour {
 						if(timeCalcPath < 0f)
 							timeCalcPath = 0f;
 					}
-					Vector3 fwjs = myTransf.rotation * Vector3.forward;
-					fwjs.Normalize();
-					fwjs = myTransf.position + fwjs;
+					Vector3 forwardPoint = myTransf.rotation * Vector3.forward;
+					forwardPoint.Normalize();
+					forwardPoint = myTransf.position + forwardPoint;
 					Vector3 target = playerTransf.position;
 					RaycastHit hit; 
 					// The sight ray ignores layer 13.
@@ -275,7 +275,7 @@ public class OgreEnemyBehaviour : MonoBehaviour {
 					// Both angles are signed yaws measured from world forward. Their difference is
 					// the angle between the ogre's facing and the direction to the player, and it
 					// must be under 50° to spot.
-					float angle1 = getFullAngle(Vector3.forward, myTransf.position - fwjs);
+					float angle1 = getFullAngle(Vector3.forward, myTransf.position - forwardPoint);
 					float angle2 = getFullAngle(Vector3.forward, myTransf.position - target);
 
 					if(Physics.Raycast(startR, directR, out hit, 6, mask)){
@@ -300,8 +300,8 @@ public class OgreEnemyBehaviour : MonoBehaviour {
 							}
 							// Movement waits until the alert clip is 80% done. Once Run or Attack
 							// has started playing, movement continues without waiting.
-							bool b1 = animation["Ogre_Alert"].normalizedTime > 0.8f || animation["Ogre_Run"].normalizedTime != 0f || animation["Ogre_Attack"].normalizedTime != 0f;
-							if(b1){
+							bool canMove = animation["Ogre_Alert"].normalizedTime > 0.8f || animation["Ogre_Run"].normalizedTime != 0f || animation["Ogre_Attack"].normalizedTime != 0f;
+							if(canMove){
 								dirMove = (myTransf.position - playerTransf.position).normalized;
 								dirMove.y = 0f;
 								Vector3 moveTo = myTransf.position - dirMove*Time.deltaTime*(speedMove+1f);
@@ -320,7 +320,7 @@ public class OgreEnemyBehaviour : MonoBehaviour {
 							float distCh2 = Vector3.Distance(myTransf.position, playerTransf.position);
 							if(distCh2 < 0.8f){
 								animation.Blend("Ogre_Attack");
-							} else if(b1){
+							} else if(canMove){
 								animation.CrossFade("Ogre_Run");
 							}
 							return;
@@ -339,10 +339,10 @@ public class OgreEnemyBehaviour : MonoBehaviour {
 						// last index down to 0.
 						Quaternion rotation = Quaternion.LookRotation(new Vector3(shortestRoute[currRoute].x, myTransf.position.y, shortestRoute[currRoute].y) - myTransf.position);
 						myTransf.rotation = Quaternion.Lerp(myTransf.rotation, rotation, Time.deltaTime * quatRotSpeed);
-						float dshk = Vector3.Distance(myTransf.position, new Vector3(shortestRoute[currRoute].x, myTransf.position.y, shortestRoute[currRoute].y));
+						float distRoute = Vector3.Distance(myTransf.position, new Vector3(shortestRoute[currRoute].x, myTransf.position.y, shortestRoute[currRoute].y));
 						// Within 0.07 the ogre snaps onto the point, so errors don't accumulate.
 						// Below index 0 it resumes normal waypoint walking.
-						if(dshk < 0.07f){
+						if(distRoute < 0.07f){
 							myTransf.position = new Vector3(shortestRoute[currRoute].x, myTransf.position.y, shortestRoute[currRoute].y);
 							currRoute--;
 							if(currRoute < 0){
