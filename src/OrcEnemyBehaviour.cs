@@ -299,10 +299,10 @@ public class OrcEnemyBehaviour : MonoBehaviour {
 			if (Vector3.Distance(transform.position,player.transform.position) < 0.8f) {
 				animation.Play("AttackORC");
 			} else {
-				Vector3 myPos = player.transform.position - transform.position;
-				myPos.y = 0;
-				myPos.Normalize ();
-				transform.position += myPos*Time.deltaTime*wonSpeed;
+				Vector3 direction = player.transform.position - transform.position;
+				direction.y = 0;
+				direction.Normalize ();
+				transform.position += direction*Time.deltaTime*wonSpeed;
 			}
 		} else {
 			if (isChasing == true) {
