@@ -23,8 +23,6 @@ public class Pathfinding : MonoBehaviour {
 	
 	private Vector2[] shortestRoute = new Vector2[200];
 
-	private static Dictionary<string, int> ac;
-
 	void Start(){
 		switch(Application.loadedLevelName) {
 			case "Level3Android":
@@ -73,10 +71,7 @@ public class Pathfinding : MonoBehaviour {
 	/// order. An invalid vector is returned when none is free. Neighbour indices are read
 	/// unchecked, so a blocked cell must lie at least one cell inside the grid.
 	/// </summary>
-	private IntVector2 isInValidPosition(int beginPosXX, int beginPosZZ){
-		int beginPosX = beginPosXX;
-		int beginPosZ = beginPosZZ;
-		
+	private IntVector2 isInValidPosition(int beginPosX, int beginPosZ){
 		if(staticEnv[beginPosX][beginPosZ]){
 			if(!staticEnv[beginPosX+1][beginPosZ])
 				return new IntVector2(beginPosX+1, beginPosZ);
