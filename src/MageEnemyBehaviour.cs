@@ -120,7 +120,7 @@ public class MageEnemyBehaviour : MonoBehaviour
 
         Transform thisTransform = transform;
         Vector3 pPos = Player.transform.position;
-        Vector3 pos3 = thisTransform.position;
+        Vector3 myPos = thisTransform.position;
         // The trigger-box chase wins over the alert chase and returning home. stopAttacking
         // suppresses only this branch.
         if (TBC.getTriggered() && !stopAttacking)
@@ -128,12 +128,12 @@ public class MageEnemyBehaviour : MonoBehaviour
             GameObject obj = TBC.getTriggeredObject();
             // Horizontal distance to the player. Within 0.8 the mage attacks but keeps closing in
             // at half speed.
-            if (Vector2.Distance(new Vector2(pPos.x, pPos.z), new Vector2(pos3.x, pos3.z)) > 0.8f)
+            if (Vector2.Distance(new Vector2(pPos.x, pPos.z), new Vector2(myPos.x, myPos.z)) > 0.8f)
             {
                 animation.CrossFade("Mage_Run");
                 // It steers toward the triggered object, while the distance test above uses the
                 // player.
-                Vector3 pos = obj.transform.position - pos3;
+                Vector3 pos = obj.transform.position - myPos;
                 pos.y = 0;
                 pos.Normalize();
 
@@ -141,7 +141,7 @@ public class MageEnemyBehaviour : MonoBehaviour
             }
             else
             {
-                Vector3 pos = obj.transform.position - pos3;
+                Vector3 pos = obj.transform.position - myPos;
                 pos.y = 0;
                 pos.Normalize();
 
@@ -154,12 +154,12 @@ public class MageEnemyBehaviour : MonoBehaviour
             thisTransform.LookAt(pos2);
 
         }
-        else if ((alertDistance != -1) && (CM.getAlerted() && Vector3.Distance(pPos, pos3) < alertDistance))
+        else if ((alertDistance != -1) && (CM.getAlerted() && Vector3.Distance(pPos, myPos) < alertDistance))
         {
             // Called every frame this branch runs, not only when the chase starts.
             CM.enemyNoticedPlayer();
             animation.CrossFade("Mage_Run");
-            Vector3 pos = pPos - pos3;
+            Vector3 pos = pPos - myPos;
             pos.y = 0;
             pos.Normalize();
             if (animation.animatePhysics)
@@ -177,7 +177,7 @@ public class MageEnemyBehaviour : MonoBehaviour
         }
         else
         {
-            Vector3 pos = origPos - pos3;
+            Vector3 pos = origPos - myPos;
             pos.y = 0;
             // Within 0.3 units of origPos the mage counts as home, so it does not keep walking
             // around the point.
